@@ -1,0 +1,7 @@
+/// <summary>
+/// Names an internal event kind as a string constant.
+/// </summary>
+public class InternalEvent
+{
+    public const string Collider = "Collider";
+}
