@@ -1,5 +1,3 @@
-using Model.Common.Skill;
-using Model.Log;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,5 +1,3 @@
-using Model.Common.Skill;
-using Model.Log;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Model.Common.Skill;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,4 +1,3 @@
-using Model.Common.Skill;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
