@@ -129,6 +129,11 @@ public class CheckColliderTrigger : AbSkillTrigger
                 lineRenderer.SetPosition(drawListPoint.Count, drawListPoint[0]);
             }
         }
+
+        if (center != null)
+        {
+            CheckCollider();
+        }
     }
 
 

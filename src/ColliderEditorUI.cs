@@ -99,6 +99,7 @@ public class ColliderEditorUI : MonoBehaviour
 
         lineRenderer = topLeft.GetComponent<LineRenderer>();
 
+        LoadObject();
         for (int i = 0; i < effectObjects.Count; i++)
         {
             var obj = effectObjects[i].name;
@@ -131,7 +132,10 @@ public class ColliderEditorUI : MonoBehaviour
     }
     public void LoadObject()
     {
-
+        foreach (string file in GetAllEffectPath())
+        {
+            effectObjects.Add(UnityEditor.AssetDatabase.LoadAssetAtPath<GameObject>("Assets" + file.Substring(Application.dataPath.Length)));
+        }
     }
     public string[] GetAllEffectPath()
     {

@@ -257,7 +257,7 @@ public class EffectWindow : BaseWindow
         skillEditor.Edtior_Battle.armatureComponent.animation.Reset();
         List<string> callData = new List<string>();
         // Editor triggers go first, then each effect's command, in list order.
-        callData.Add(skillEditor.BornOperationInDir("Trigger"));
+        callData.AddRange(skillEditor.BornOperationInDir("Trigger").Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
         for (int i = 0; i < showTemps.Count; i++)
         {
             callData.Add(showTemps[i].GetOperationStr());

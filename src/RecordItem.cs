@@ -30,6 +30,7 @@ public class RecordItem : MonoBehaviour
 
     public void ClickButton()
     {
+        skillEditor.SelectRecordItem(this);
     }
 
     public void Hide()

@@ -383,6 +383,7 @@ public class ShowTemp : MonoBehaviour, IPointerUpHandler, IPointerDownHandler
         }
 
         skillEditor.SelectShowTemp(this);
+        skillEditor.SelectFlowTarget(this);
 
         isMove = true;
     }

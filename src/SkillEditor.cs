@@ -95,9 +95,9 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     public void Start()
     {
 
-        string textPath = Application.dataPath + "\\Res\\SkillText";
+        string textPath = Application.dataPath + "/Res/SkillText";
 
-        path = Application.dataPath + "\\ColliderEditor\\Effect"; weaponPath = Application.dataPath + "\\ColliderEditor\\weaponPrefabs"; characterPath = Application.dataPath + "\\ColliderEditor\\characterPrefabs";
+        path = Application.dataPath + "/ColliderEditor/Effect"; weaponPath = Application.dataPath + "/ColliderEditor/weaponPrefabs"; characterPath = Application.dataPath + "/ColliderEditor/characterPrefabs";
 
         moveSlider.onValueChanged.AddListener(SliderValueChange);
         playBtn.onClick.AddListener(PlayBtnClick);
@@ -105,12 +105,49 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         effectBtn.onClick.AddListener(EffectBtnClick);
         weaponBtn.onClick.AddListener(WeaponClick);
         timeInput.onValueChanged.AddListener(TimeValuesChange);
+        buildBtn.onClick.AddListener(() => BuildBtnClick(textPath));
+        loadTextBtn.onClick.AddListener(() => OnSkillDroDown(skillDataDrodown.value));
 
         characterDrodown.onValueChanged.AddListener(OnCharacterDown);
         skillDataDrodown.onValueChanged.AddListener(OnSkillDroDown);
         // The instance starts bound to the inspector-assigned role and the shared lists, so later
         // character swaps only need to replace excuteBattle and refill the lists.
         skillInstance = new SkillInstance(Edtior_Battle, EnemyList, seflList, Edtior_Battle.armatureComponent.armature.flipX);
+
+        LoadSkillText(textPath);
+        skillDataDrodown.AddOptions(new List<string>(skillDataDic.Keys));
+        LoadPrefabs(path, effectPrefabs);
+        LoadPrefabs(path, effectPrefabsUI);
+        LoadPrefabs(weaponPath, weaponPrefabsDic);
+        LoadPrefabs(characterPath, characterDic);
+        characterDrodown.AddOptions(new List<string>(characterDic.Keys));
+        InitEffectObject();
+        InitWeaponObject();
+    }
+
+    /// <summary>
+    /// Loads every prefab of the folder by its file name, as an editor tool loads assets.
+    /// </summary>
+    public void LoadPrefabs(string path, Dictionary<string, GameObject> prefabsDic)
+    {
+        foreach (string file in Directory.GetFiles(path, "*.prefab"))
+        {
+            GameObject prefabs = UnityEditor.AssetDatabase.LoadAssetAtPath<GameObject>("Assets" + file.Substring(Application.dataPath.Length));
+            prefabsDic[prefabs.name] = prefabs;
+        }
+    }
+
+    /// <summary>
+    /// Writes the skill list into one file, the skills joined by '&amp;' as OnSkillDroDown reads them.
+    /// </summary>
+    public void BuildBtnClick(string textPath)
+    {
+        List<string> skillTexts = new List<string>();
+        for (int i = 0; i < skillItemUIs.Count; i++)
+        {
+            skillTexts.Add(skillItemUIs[i].OperationStr);
+        }
+        File.WriteAllText(textPath + "/" + skillNameInput.text + ".txt", string.Join("&", skillTexts));
     }
 
     /// <summary>
