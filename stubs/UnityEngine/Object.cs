@@ -189,6 +189,19 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
+        public T[] GetComponents<T>()
+        {
+            List<T> found = new List<T>();
+            foreach (Component component in components)
+            {
+                if (component is T t)
+                {
+                    found.Add(t);
+                }
+            }
+            return found.ToArray();
+        }
+
         public T GetComponentInChildren<T>()
         {
             T[] all = GetComponentsInChildren<T>();
@@ -208,13 +221,7 @@ namespace UnityEngine
 
         private static void Collect<T>(GameObject go, List<T> found)
         {
-            foreach (Component component in go.components)
-            {
-                if (component is T t)
-                {
-                    found.Add(t);
-                }
-            }
+            found.AddRange(go.GetComponents<T>());
             foreach (Transform child in go.transform.children)
             {
                 if (child.gameObject.active)
