@@ -358,6 +358,8 @@ public class Host
                 return "\"" + text + "\"";
             case float number:
                 return number.ToString(CultureInfo.InvariantCulture);
+            case Color color:
+                return ColorName(color);
             case IEnumerable items:
                 return "[" + string.Join(", ", items.Cast<object>().Select(Value)) + "]";
             default:
