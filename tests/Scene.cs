@@ -16,6 +16,20 @@ public static class Scene
         return Host.Start(scene, assets, Output);
     }
 
+    // Runs the host's actions, one a line.
+    public static void Act(this Host host, string actions)
+    {
+        foreach (string line in actions.Split('\n'))
+        {
+            host.Run(line);
+        }
+    }
+
+    public static T Get<T>(string path)
+    {
+        return Host.Find(path).GetComponent<T>();
+    }
+
     private static void Copy(string from, string to)
     {
         Directory.CreateDirectory(to);
