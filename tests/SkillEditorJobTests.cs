@@ -160,6 +160,8 @@ public class SkillEditorJobTests
         Host host = PlaceEffect();
         host.Act("click editorWindow/curverBtn\nclick ShowTemp(Clone)\ntype curveAttackWindow/speedText 1\ntype curveAttackWindow/heightText 2\ntoggle curveAttackWindow/isDestory on\nclick curveAttackWindow/sureBtn");
         Assert.Equal("CurverTrg+0|" + PlacedName + "+1+2+Destory*(EventOp,)*(None,None,None)+\n", Operation("Trigger"));
+        host.Act("click curveAttackWindow/check\nclick ShowTemp(Clone)");
+        Assert.Same(Scene.Get<ShowTemp>("ShowTemp(Clone)"), Editor.colliderWindow.flowTarget);
     }
 
     [Fact]
@@ -250,7 +252,7 @@ public class SkillEditorJobTests
         string saved = Path.Combine(Application.dataPath, "Res", "SkillText", "skill_role_a.txt");
         Assert.Equal(3, File.ReadAllText(saved).Split('&').Length);
         host = Host.Start("skill-editor", Application.dataPath, Scene.Output);
-        host.Act("choose skillDataDrodown skill_role_a.txt\nclick loadTextBtn");
+        host.Act("choose skillDataDrodown skill_role_a.txt\nclick SkillItemUI(Clone)#1/deleteButton\nclick loadTextBtn");
         Assert.Equal(new[] { "skill_a", "skill_b", "skill_c" }, Editor.skillContent.GetComponentsInChildren<SkillItemUI>().Select(s => s.tipText.text));
     }
 
