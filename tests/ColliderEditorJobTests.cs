@@ -45,6 +45,8 @@ public class ColliderEditorJobTests
         Assert.Equal(Effect(-1), Shown);
         host.Act("key Q\nclick preBtn");
         Assert.Equal(Effect(-1), Shown);
+        host.Act("click listBar(Clone)#3\nclick nextBtn");
+        Assert.Equal(Effect(3), Shown);
         Assert.Single(EngineLoop.rootObjects, go => go.name.EndsWith("(Clone)") && go.name != "prefabs(Clone)");
     }
 
@@ -109,7 +111,7 @@ public class ColliderEditorJobTests
         host.Act(Rectangle + "\nkey Z\nkey Y");
         string file = Directory.GetFiles(Application.persistentDataPath, "*.xls").Single();
         Assert.Equal("生成路径：" + file, Scene.Get<Text>("tip").text);
-        string[] rows = File.ReadAllText(file, Encoding.GetEncoding("GB2312")).Split('\n').Select(r => r.TrimEnd('\r')).Where(r => r != string.Empty).ToArray();
+        string[] rows = Encoding.GetEncoding("GB2312").GetString(File.ReadAllBytes(file)).Split('\n').Select(r => r.TrimEnd('\r')).Where(r => r != string.Empty).ToArray();
         Assert.Equal(6, rows.Length);
         Assert.StartsWith("名称\t碰撞类型\t左上角X偏移\t", rows[0]);
         Assert.Equal(Editor.effectObjects[0].name + "\tRectancle\t0.704\t0.481\t2.074\t0.481\t2.074\t2.296\t0.704\t2.296\t", rows[1]);

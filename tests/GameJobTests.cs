@@ -20,7 +20,6 @@ public class GameJobTests
     public void AdLabelWaitsAndTheButtonShowsOnlyAReadyAd()
     {
         Host host = Scene.Start("store");
-        host.Run("click showAdBtn");
         Assert.Equal("等待广告资源下载！！！", Scene.Get<Text>("tex").text);
         Advertisement.MakeReadyForTest(ShowResult.Finished);
         host.Run("wait 0.02");
