@@ -56,6 +56,7 @@ public class SkillEditorJobTests
         Assert.Equal("role_b(Clone)", Editor.Edtior_Battle.name);
         Assert.Equal(new Vector3(-2, -1, 0), Editor.Edtior_Battle.transform.position);
         Assert.Same(Editor.Edtior_Battle, Editor.skillInstance.excuteBattle);
+        Assert.Same(Editor.Edtior_Battle, Editor.skillInstance.selfList.Single());
         Assert.Equal(new Vector3(2, -1, 0), Editor.skillInstance.enemyList.Single().transform.position);
         Assert.Equal("skill_role_b", Scene.Get<InputField>("skillNameInput").text);
     }
@@ -215,6 +216,7 @@ public class SkillEditorJobTests
         Assert.Equal(Color.red, Scene.Get<SkillItemUI>("SkillItemUI(Clone)#2").tipText.color);
         host.Run("click SkillItemUI(Clone)#2/deleteButton");
         Assert.Equal(new[] { "skill_a" }, Editor.skillContent.GetComponentsInChildren<SkillItemUI>().Select(s => s.tipText.text));
+        Assert.Null(Editor.GetSkillItemUI("skill_b"));
     }
 
     [Fact]
