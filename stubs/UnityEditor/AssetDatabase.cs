@@ -35,7 +35,7 @@ namespace UnityEditor
                         continue;
                     }
                     Type type = FindType(words[0]);
-                    Component component = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+                    Component component = go.AddComponent(type);
                     foreach (string word in words.Skip(1))
                     {
                         string[] pair = word.Split(new[] { '=' }, 2);

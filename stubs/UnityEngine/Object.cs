@@ -317,7 +317,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
         }
 
         public Vector3 localPosition
@@ -438,7 +437,6 @@ namespace UnityEngine
         public Vector2 anchoredPosition
         {
             get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
     }
 

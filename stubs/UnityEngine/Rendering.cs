@@ -63,10 +63,9 @@ namespace UnityEngine
         private float m_StartSizeMultiplier = 1f;
 
         private bool awoken;
+        private float time;
 
         public bool isPlaying { get; private set; }
-
-        public float time { get; private set; }
 
         public MainModule main
         {
