@@ -17,9 +17,16 @@ public class VectorComparer : IEqualityComparer<Vector3>
 
 public class FloatComparer : IEqualityComparer<float>
 {
+    private readonly float tolerance;
+
+    public FloatComparer(float tolerance = 0.01f)
+    {
+        this.tolerance = tolerance;
+    }
+
     public bool Equals(float a, float b)
     {
-        return Math.Abs(a - b) < 0.01f;
+        return Math.Abs(a - b) < tolerance;
     }
 
     public int GetHashCode(float f)

@@ -43,7 +43,7 @@ public class RulesColliderEditor
         Drag(3, 0, 0, 3);
         host.Run("click addProdcut");
         ColliderUIData bar = Bars()[0];
-        Assert.Equal(new[] { 1f, 1f, 2f, 1f, 2f, 2f, 1f, 2f }, Offsets(bar), new FloatNear());
+        Assert.Equal(new[] { 1f, 1f, 2f, 1f, 2f, 2f, 1f, 2f }, Offsets(bar), new FloatComparer(1e-4f));
         Assert.Equal(ColliderTypeStr.Rectancle, bar.colliderType);
         Assert.Equal(Color.red, TextColor(bar));
         // Shown again, each corner takes its own side.
@@ -54,19 +54,6 @@ public class RulesColliderEditor
         for (int i = 0; i < corners.Length; i++)
         {
             Rules.Near(corners[i], line.GetPosition(i));
-        }
-    }
-
-    private class FloatNear : IEqualityComparer<float>
-    {
-        public bool Equals(float x, float y)
-        {
-            return Math.Abs(x - y) < 1e-4f;
-        }
-
-        public int GetHashCode(float value)
-        {
-            return 0;
         }
     }
 }

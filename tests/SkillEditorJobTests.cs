@@ -243,7 +243,7 @@ public class SkillEditorJobTests
 
     private static Vector3[] Hits()
     {
-        return EngineLoop.rootObjects.Where(go => go.name == "hit(Clone)").Select(go => go.transform.position).ToArray();
+        return Rules.Roots("hit(Clone)").Select(go => go.transform.position).ToArray();
     }
 
     [Fact]
