@@ -108,10 +108,8 @@ public class AnimationWindow : BaseWindow
     public override void LoadOperationStr(float playTime, string str)
     {
         base.LoadOperationStr(playTime, str);
-        // Expects "name+speed"; a missing or unreadable speed falls back to 1 on the first branch,
-        // but a failed parse sets it to 0.
+        // Expects "name+speed"; a missing speed keeps the current one, and a failed parse sets it to 0.
         string[] strs = str.Split('+');
-        float speed = 1;
         string playType = string.Empty;
         if (strs.Length > 0)
         {

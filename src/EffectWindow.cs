@@ -257,11 +257,13 @@ public class EffectWindow : BaseWindow
         skillEditor.Edtior_Battle.armatureComponent.animation.Reset();
         List<string> callData = new List<string>();
         // Editor triggers go first, then each effect's command, in list order.
-        callData.AddRange(skillEditor.BornOperationInDir("Trigger").Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
         for (int i = 0; i < showTemps.Count; i++)
         {
             callData.Add(showTemps[i].GetOperationStr());
         }
+
+        // Read after the effects' commands, which clear their own earlier records.
+        callData.InsertRange(0, skillEditor.BornOperationInDir("Trigger").Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
 
         //战斗开始
         Hide();

@@ -25,17 +25,22 @@ public class RulesSkillEditor
     }
 
     [Theory]
-    [InlineData("attack_1+2", "attack_1", 2f)]
-    [InlineData("attack_1", "attack_1", 1f)]
-    [InlineData("attack_1+fast", "attack_1", 0f)]
-    [InlineData("", "idle", 1f)]
-    public void AnimationWindowLoadOperationStrPlaysTheAnimationAtItsSpeed(string operation, string name, float speed)
+    [InlineData("attack_1+2", "attack_1", 2f, 0.2f)]
+    [InlineData("attack_1", "attack_1", 1f, 0.1f)]
+    [InlineData("attack_1+fast", "attack_1", 0f, 0f)]
+    [InlineData("", "idle", 1f, 0f)]
+    public void AnimationWindowLoadOperationStrPlaysTheAnimationAtItsSpeedAndScrubsAtIt(string operation, string name, float speed, float scrubbed)
     {
         SkillEditor editor = Rules.Editor();
-        editor.animationWindow.LoadOperationStr(0f, operation);
-        DragonBones.AnimationState state = editor.Edtior_Battle.armatureComponent.animation.lastAnimationState;
+        DragonBones.Animation animation = editor.Edtior_Battle.armatureComponent.animation;
+        editor.animationWindow.LoadOperationStr(0.2f, operation);
+        DragonBones.AnimationState state = animation.lastAnimationState;
         Assert.Equal(name, state.name);
         Assert.Equal(speed, state.timeScale);
+        // 0.1 s past the start poses the loaded animation at 0.1 s times its speed; with none loaded nothing moves.
+        editor.animationWindow.MoveTimeValues(0.3f);
+        Assert.Equal(name, animation.lastAnimationState.name);
+        Assert.Equal(scrubbed, animation.lastAnimationState.currentTime - state.currentTime, 3);
     }
 
     [Theory]

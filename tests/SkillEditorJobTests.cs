@@ -104,6 +104,12 @@ public class SkillEditorJobTests
         Assert.StartsWith("EffectTrg+0|" + placed.prefabsName + "+-4.22", Operation("Trigger"));
         Assert.Contains("+2+1+1+1\n", Operation("Trigger"));
         Assert.Equal(0.5f, placed.time);
+        // Tested again once confirmed: the effect's record and the effect itself send one trigger.
+        host.Act("click effectWindow/testClickBtn");
+        host.Run("wait 0.5");
+        Assert.Single(Rules.Roots("fire(Clone)"));
+        host.Run("wait 0.6");
+        Assert.False(Editor.skillInstance.isStart);
         Assert.Empty(EngineLoop.exceptions);
     }
 
