@@ -79,6 +79,11 @@ public class CheckColliderTrigger : AbSkillTrigger
         bottomLeft = null;
         bottomRight = null;
         FlowTarget = null;
+        if (lineRenderer != null)
+        {
+            GameObject.Destroy(lineRenderer.gameObject);
+            lineRenderer = null;
+        }
         targetStr = string.Empty;
         rangeStr = string.Empty;
         posStr = string.Empty;
@@ -139,12 +144,12 @@ public class CheckColliderTrigger : AbSkillTrigger
 
 
     /// <summary>
-    /// Only Enemy and Mine pick a list; with neither, listRole stays null and any enabled check
-    /// throws.
+    /// Only Enemy and Mine pick a list; with neither, listRole stays empty and nothing is reported.
+    /// Each role is reported once until End.
     /// </summary>
     public void CheckCollider()
     {
-        List<Edtior_BattleRole> listRole = null;
+        List<Edtior_BattleRole> listRole = new List<Edtior_BattleRole>();
         if (isEnemy)
         {
             listRole = skillInstance.enemyList;
@@ -162,10 +167,9 @@ public class CheckColliderTrigger : AbSkillTrigger
                 Edtior_BattleRole role = listRole[i];
                 Vector3 pos = role.gameObject.transform.position;
                 bool isHave = CheckCollider(pos);
-                // recordCollider is never added to here, so a role still inside the box is
-                // reported again on each call.
                 if (isHave && !recordCollider.Contains(role))
                 {
+                    recordCollider.Add(role);
                     ColliderDataEditor colliderDataEditor = new ColliderDataEditor();
                     colliderDataEditor.Init(triggerType,flowStr, "Collider", role);
                     skillInstance.AddColliderRelative(colliderDataEditor);
@@ -185,10 +189,9 @@ public class CheckColliderTrigger : AbSkillTrigger
                 {
                     if (recordCollider.Contains(role))
                     {
-                        // This return stops the whole method, skipping later roles and the All
-                        // pass.
-                        return;
+                        continue;
                     }
+                    recordCollider.Add(role);
                     ColliderDataEditor colliderDataEditor = new ColliderDataEditor();
                     colliderDataEditor.Init(triggerType, flowStr, "Distance", role);
                     skillInstance.AddColliderRelative(colliderDataEditor);
@@ -205,8 +208,9 @@ public class CheckColliderTrigger : AbSkillTrigger
                 Edtior_BattleRole role = listRole[i];
                 if (recordCollider.Contains(role))
                 {
-                    return;
+                    continue;
                 }
+                recordCollider.Add(role);
                 ColliderDataEditor colliderDataEditor = new ColliderDataEditor();
                 colliderDataEditor.Init(triggerType, flowStr, "All", role);
                 skillInstance.AddColliderRelative(colliderDataEditor);

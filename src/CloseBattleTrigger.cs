@@ -37,8 +37,8 @@ public class CloseBattleTrigger : AbSkillTrigger
     }
 
     /// <summary>
-    /// args is "Activity*Range"; an empty args leaves isExcute false and nothing parsed, while a
-    /// missing '*' throws.
+    /// args is "Activity*Range"; an empty args leaves isExcute false and nothing parsed, and without
+    /// a '*' the range keeps its defaults.
     /// </summary>
     public override void Init(string args, float startTime)
     {
@@ -49,7 +49,8 @@ public class CloseBattleTrigger : AbSkillTrigger
             if (splitStr.Length > 0)
             {
                 ParseActivity(splitStr[0]);
-                ParseRange(splitStr[1]);
+                if (splitStr.Length > 1)
+                    ParseRange(splitStr[1]);
             }
         }
 
@@ -129,12 +130,12 @@ public class CloseBattleTrigger : AbSkillTrigger
     }
 
     /// <summary>
-    /// Range is "Left+Right"; without a '+' the right part throws.
+    /// Range is "Left+Right"; without a '+' it is not read.
     /// </summary>
     public void ParseRange(string str)
     {
         string[] splitStr = str.Split('+');
-        if (splitStr.Length > 0)
+        if (splitStr.Length > 1)
         {
             string leftRangeStr = splitStr[0];
             string rightRangeStr = splitStr[1];

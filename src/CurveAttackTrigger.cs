@@ -15,7 +15,7 @@ public class CurveAttackTrigger : AbSkillTrigger
     private string eventStr = string.Empty;
     private string objName;
     private float speed = 0.1f;
-    private Vector3 height = Vector3.one;
+    private Vector3 height = Vector3.up;
     //碰撞记录
     private List<Edtior_BattleRole> record = new List<Edtior_BattleRole>();
 
@@ -32,6 +32,7 @@ public class CurveAttackTrigger : AbSkillTrigger
 
     //移动
     private GameObject tempGameObj;
+    private Tweener tweener;
     private bool isDestory = true;
     private bool isSpear;
 
@@ -47,6 +48,11 @@ public class CurveAttackTrigger : AbSkillTrigger
     public override void End()
     {
         isExcute = false;
+        if (tweener != null)
+        {
+            tweener.Kill();
+            tweener = null;
+        }
         if (tempGameObj != null)
         {
             tempGameObj.SetActive(false);
@@ -71,7 +77,7 @@ public class CurveAttackTrigger : AbSkillTrigger
             Edtior_BattleRole enemy = skillInstance.enemyList[0];
 
             //脚本实例化
-            if (tempGameObj == null)
+            if (tweener == null)
             {
                 tempGameObj = skillInstance.GetInstanceEffectObj(objName);
 
@@ -84,12 +90,12 @@ public class CurveAttackTrigger : AbSkillTrigger
                     // plane and the tween does not drift in depth.
                     startPos.z = enemy.transform.position.z;
                     tempGameObj.transform.position = startPos;
-                    // With 10 points, samples fall at t = 0, 0.1 up to 0.9. The path stops just
-                    // short of the enemy at t = 1.
+                    // With 10 points, samples fall at t = 0, 1/9 up to 1, so the path ends at the
+                    // enemy.
                     GetCurvePonints(startPos, height, enemy.transform.position, 10);
                     // Here speed is passed as the tween duration in seconds, not as a rate, so a
                     // larger value makes the flight slower.
-                    var tweener = tempGameObj.transform.DOPath(points, speed, PathType.Linear, PathMode.Full3D, 10);                 
+                    tweener = tempGameObj.transform.DOPath(points, speed, PathType.Linear, PathMode.Full3D, 10);                 
                     tweener.onUpdate = OnUpdata;
                     // When the path finishes, hit detection runs once at the spot where the
                     // projectile lands.
@@ -135,9 +141,9 @@ public class CurveAttackTrigger : AbSkillTrigger
         for (int i = 0; i < pointsCount; i++)
         {
             // The control point is the midpoint plus height. For a start at (0,0), a target at
-            // (4,0) and height (1,3,1), the control point is (3,3) and the peak at t = 0.5 comes
-            // to (2.5,1.5).
-            Vector3 tempPos = BezierCurve(start, (start + target) * 0.5f + high, target, i * (1f / pointsCount));
+            // (4,0) and height (0,3,0), the control point is (2,3) and the peak at t = 0.5 comes
+            // to (2,1.5).
+            Vector3 tempPos = BezierCurve(start, (start + target) * 0.5f + high, target, i * (1f / (pointsCount - 1)));
             points[i] = tempPos;
         }
         return points;
@@ -180,8 +186,8 @@ public class CurveAttackTrigger : AbSkillTrigger
     }
 
     /// <summary>
-    /// The args take the form "curve*activity*range". The range part is always read, so a string
-    /// with only two parts throws at tempSplit[2].
+    /// The args take the form "curve*activity[*range]". Without a range part, ColliderCheck keeps its
+    /// default setup.
     /// </summary>
     public override void Init(string args, float startTime)
     {
@@ -192,7 +198,8 @@ public class CurveAttackTrigger : AbSkillTrigger
         {
             ParseCurver(tempSplit[0]);
             ParseActivity(tempSplit[1]);
-            ParseRange(tempSplit[2]);
+            if (tempSplit.Length > 2)
+                ParseRange(tempSplit[2]);
             isExcute = true;
         }
 
@@ -208,15 +215,16 @@ public class CurveAttackTrigger : AbSkillTrigger
     /// <param name="str"></param>
     public void ParseCurver(string str)
     {
-        // Expects "name+duration+height+Destory|Spear". Only the y of height is parsed, while x
-        // and z stay at 1 and also shift the control point.
+        // Expects "name+duration+height+Destory|Spear". Only the y of height is parsed; x and z
+        // stay 0, so the arc keeps to the enemy's depth plane.
         string[] tempSplit = str.Split('+');
         if (tempSplit.Length > 0)
         {
             objName = tempSplit[0];
-            if (float.TryParse(tempSplit[1], out speed))
+            float tempSpeed = 0;
+            if (float.TryParse(tempSplit[1], out tempSpeed))
             {
-
+                speed = tempSpeed;
             }
 
             float tempHigh = 0;
@@ -315,11 +323,8 @@ public class CurveAttackTrigger : AbSkillTrigger
                                 GameObject effectPrefab = SkillEditor.effectPrefabs[hitPerfabs];
                                 // A hit effect is spawned one unit above the position of the role
                                 // that was hit.
-                                GameObject.Instantiate(effectPrefab, hitPos + Vector3.up, effectPrefab.transform.rotation);
-                                // The sorting layer is changed on the prefab's renderers, not on
-                                // the copy spawned above, so only copies spawned later pick up the
-                                // change.
-                                ParticleSystem[] renders = effectPrefab.GetComponentsInChildren<ParticleSystem>();
+                                GameObject effectObj = GameObject.Instantiate(effectPrefab, hitPos + Vector3.up, effectPrefab.transform.rotation);
+                                ParticleSystem[] renders = effectObj.GetComponentsInChildren<ParticleSystem>();
                                 for (int j = 0; j < renders.Length; j++)
                                 {
                                     var temp = renders[j].GetComponent<Renderer>();
@@ -339,10 +344,10 @@ public class CurveAttackTrigger : AbSkillTrigger
     public void ParseRange(string str)
     {
         string[] tempSplit = str.Split('+');
-        if (tempSplit.Length > 0)
+        if (tempSplit.Length > 1)
         {
             // The range takes the form "a+b" and both parts go to ColliderCheck.Init. A string
-            // without a '+' throws.
+            // without a '+' is not read.
             colliderCheck.Init(tempSplit[0], tempSplit[1], skillInstance.excuteBattle);
         }
     }

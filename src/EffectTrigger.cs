@@ -75,10 +75,9 @@ public class EffectTrigger : AbSkillTrigger
                         {
                             var itemParticle = temp[i];
                             var main = itemParticle.main;
-                            // Scale is applied twice, once to the transform and once to the
-                            // particle start size, so particles grow by about the square of
-                            // scaleF.
-                            main.startSizeMultiplier = scaleF;
+                            // The prefab's own start size is scaled by scaleF, as the transform
+                            // is.
+                            main.startSizeMultiplier *= scaleF;
                         }
                     }
 

@@ -51,7 +51,7 @@ public abstract class AbSkillTrigger : ISkillTrigger
 
 public class AnimationTrigger : AbSkillTrigger
 {
-    private float timeScale;
+    private float timeScale = 1f;
     private string animation;
     public AnimationTrigger(SkillInstance skillInstance) : base(skillInstance)
     {
@@ -82,7 +82,7 @@ public class AnimationTrigger : AbSkillTrigger
     }
 
     /// <summary>
-    /// args is "AnimationName+Speed"; without a '+' the speed read throws, and an unparsable speed
+    /// args is "AnimationName+Speed"; without a '+' it plays at speed 1, and an unparsable speed
     /// leaves timeScale 0.
     /// </summary>
     public override void Init(string args, float startTime)
@@ -94,8 +94,11 @@ public class AnimationTrigger : AbSkillTrigger
         if (animationStr.Length > 0)
         {
             animation = animationStr[0];
-            string str = animationStr[1];
-            float.TryParse(str, out timeScale);
+            if (animationStr.Length > 1)
+            {
+                string str = animationStr[1];
+                float.TryParse(str, out timeScale);
+            }
         }
     }
 }

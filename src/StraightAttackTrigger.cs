@@ -59,12 +59,14 @@ public class StraightAttackTrigger : AbSkillTrigger
         // Expects "name+speed+Destory|Spear[+pointEnemy]". Here speed is the distance moved per
         // frame, not a duration.
         string[] tempSplit = str.Split('+');
-        if (tempSplit.Length > 0)
+        if (tempSplit.Length > 2)
         {
             objName = tempSplit[0];
            
-            if (float.TryParse(tempSplit[1], out speed))
+            float tempSpeed = 0;
+            if (float.TryParse(tempSplit[1], out tempSpeed))
             {
+                speed = tempSpeed;
             }
 
             if (tempSplit[2] == "Destory")
@@ -125,7 +127,7 @@ public class StraightAttackTrigger : AbSkillTrigger
     public void ParseRange(string str)
     {
         string[] tempSplit = str.Split('+');
-        if (tempSplit.Length > 0)
+        if (tempSplit.Length > 1)
         {
             colliderCheck.Init(tempSplit[0], tempSplit[1], skillInstance.excuteBattle);
         }
@@ -157,8 +159,8 @@ public class StraightAttackTrigger : AbSkillTrigger
                             if (SkillEditor.effectPrefabs.ContainsKey(hitPerfabs))
                             {
                                 GameObject effectPrefab = SkillEditor.effectPrefabs[hitPerfabs];
-                                GameObject.Instantiate(effectPrefab, hitPos + Vector3.up, effectPrefab.transform.rotation);
-                                ParticleSystem[] renders = effectPrefab.GetComponentsInChildren<ParticleSystem>();
+                                GameObject effectObj = GameObject.Instantiate(effectPrefab, hitPos + Vector3.up, effectPrefab.transform.rotation);
+                                ParticleSystem[] renders = effectObj.GetComponentsInChildren<ParticleSystem>();
                                 for (int j = 0; j < renders.Length; j++)
                                 {
                                     var temp = renders[j].GetComponent<Renderer>();
@@ -173,6 +175,7 @@ public class StraightAttackTrigger : AbSkillTrigger
                         if (isDestory)
                         {
                             End();
+                            break;
                         }
                     }
 
@@ -188,9 +191,8 @@ public class StraightAttackTrigger : AbSkillTrigger
             //实例化
             if (tempGameObj != null)
             {
-                // Translate works in local space, so a world direction toward the enemy is applied
-                // along the object's own axes.
-                tempGameObj.transform.Translate(dir * speed);
+                // dir is a world direction, so it is applied in world space.
+                tempGameObj.transform.Translate(dir * speed, Space.World);
                 BoundingController();
             }
             else

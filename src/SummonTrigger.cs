@@ -52,7 +52,8 @@ public class SummonTrigger : AbSkillTrigger
 
     public override void Init(string args, float startTime)
     {
-        // The args take the form "name*activity*range". All three parts are required.
+        // The args take the form "name*activity*range". Without the range part the collider check
+        // keeps its defaults.
         if (args.Length > 0)
         {
             this.startTime = startTime;
@@ -63,7 +64,8 @@ public class SummonTrigger : AbSkillTrigger
             {
                 objectName = tempStr[0];
                 ParseActivity(tempStr[1]);
-                ParseRange(tempStr[2]);
+                if (tempStr.Length > 2)
+                    ParseRange(tempStr[2]);
             }
 
             if (colliderCheck != null)
@@ -130,13 +132,11 @@ public class SummonTrigger : AbSkillTrigger
                         if (hitPerfabs != string.Empty)
                         {
                             Debug.Log("特效:" + hitPerfabs);
-                            // The lookup trims the key but the index below does not, so a key with
-                            // spaces around it throws there.
                             if (SkillEditor.effectPrefabs.ContainsKey(hitPerfabs.Trim()))
                             {
-                                GameObject effectPrefab = SkillEditor.effectPrefabs[hitPerfabs];
-                                GameObject.Instantiate(effectPrefab, hitPos + Vector3.up * 0.5f, effectPrefab.transform.rotation);
-                                ParticleSystem[] renders = effectPrefab.GetComponentsInChildren<ParticleSystem>();
+                                GameObject effectPrefab = SkillEditor.effectPrefabs[hitPerfabs.Trim()];
+                                GameObject effectObj = GameObject.Instantiate(effectPrefab, hitPos + Vector3.up * 0.5f, effectPrefab.transform.rotation);
+                                ParticleSystem[] renders = effectObj.GetComponentsInChildren<ParticleSystem>();
                                 for (int j = 0; j < renders.Length; j++)
                                 {
                                     var temp = renders[j].GetComponent<Renderer>();
@@ -157,7 +157,7 @@ public class SummonTrigger : AbSkillTrigger
     public void ParseRange(string str)
     {
         string[] tempSplit = str.Split('+');
-        if (tempSplit.Length > 0)
+        if (tempSplit.Length > 1)
         {
 
             colliderCheck.Init(tempSplit[0], tempSplit[1], skillInstance.excuteBattle);

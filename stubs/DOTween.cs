@@ -26,6 +26,13 @@ namespace DG.Tweening
         internal Vector3[] points;
         internal float duration;
         internal float elapsed;
+
+        // Stops the tween where it is: the runner drops a tween without a target, with no more
+        // callbacks.
+        public void Kill()
+        {
+            target = null;
+        }
     }
 
     public static class ShortcutExtensions

@@ -87,6 +87,9 @@ public class RulesColliderCheck
         Assert.False(trigger.CheckCollider(new Vector3(-2.1f, 0, 0)));
         Assert.False(trigger.CheckCollider(new Vector3(6.1f, 0, 0)));
         Assert.True(trigger.CheckDistance(Vector3.zero, new Vector3(5, 100, 0), 5f));
+        trigger.End();
+        EngineLoop.Step();
+        Assert.Empty(Rules.Roots("Line(Clone)"));
     }
 
     [Fact]
@@ -118,9 +121,10 @@ public class RulesColliderCheck
     }
 
     [Theory]
-    [InlineData("Enemy", 2)]
+    [InlineData("Enemy", 1)]
     [InlineData("Mine", 0)]
-    public void CheckColliderTriggerReportsARoleOfItsListInsideTheBoxOnEachStep(string target, int reports)
+    [InlineData("SelfT", 0)]
+    public void CheckColliderTriggerReportsARoleOfItsListInsideTheBoxOnce(string target, int reports)
     {
         Edtior_BattleRole role = Rules.Editor().Edtior_Battle;
         Edtior_BattleRole enemy = Rules.Copy(role, 0, 0);

@@ -16,6 +16,19 @@ public class RulesTriggers
     }
 
     [Theory]
+    [InlineData(SkillTriggerType.CloseBattleTrg, "(EventOp,Boom)")]
+    [InlineData(SkillTriggerType.CurverTrg, "p+1+2+Spear*(EventOp,Boom)")]
+    [InlineData(SkillTriggerType.SummoneTrg, "p*(EventOp,Boom)")]
+    public void ArgsWithoutARangePartStillSetTheTriggerUp(string trigger, string args)
+    {
+        SkillInstance skill = Rules.Skill(Rules.Role());
+        AbSkillTrigger made = skill.CreateTrigger(trigger);
+        made.Init(args, 0f);
+        Assert.True(made.isExcute);
+        Assert.True(skill.eventDic.ContainsKey("Boom"));
+    }
+
+    [Theory]
     [InlineData("attack_1+2", 2f)]
     [InlineData("attack_1+fast", 0f)]
     public void AnimationTriggerPlaysItsAnimationAtTheParsedSpeed(string args, float timeScale)
@@ -37,6 +50,8 @@ public class RulesTriggers
         Edtior_BattleRole role = Rules.Editor().Edtior_Battle;
         role.transform.position = new Vector3(5, 1, 0);
         SkillInstance skill = new SkillInstance(role, new List<Edtior_BattleRole>(), new List<Edtior_BattleRole>(), reverse);
+        ParticleSystem.MainModule main = SkillEditor.effectPrefabs["fire"].GetComponent<ParticleSystem>().main;
+        main.startSizeMultiplier = 3;
         EffectTrigger trigger = new EffectTrigger(skill);
         trigger.Init("fire$1+2+up+0+2+30+1+4", 0f);
         trigger.Excute(0f);
@@ -45,6 +60,7 @@ public class RulesTriggers
         Assert.Equal(2f, fire.transform.localScale.x, 3);
         Assert.Equal(30f, fire.transform.rotation.eulerAngles.z, 3);
         Assert.Equal(4, fire.GetComponent<Renderer>().sortingOrder);
+        Assert.Equal(6f, fire.GetComponent<ParticleSystem>().main.startSizeMultiplier, 3);
         Assert.False(trigger.isExcute);
     }
 
@@ -63,14 +79,16 @@ public class RulesTriggers
 
     [Theory]
     [InlineData("p+0.5+Spear+true*(Run,)", 0f, 1f)]
-    [InlineData("p+0.5+Spear+yes*(Run,)", 1f, 0f)]
-    [InlineData("p+slow+Spear+false*(Run,)", 0f, 0f)]
+    [InlineData("p+0.5+Spear+yes*(Run,)", -1f, 0f)]
+    [InlineData("p+slow+Spear+false*(Run,)", -0.2f, 0f)]
     [InlineData("p+0.5+Spear+yes", 0f, 0f)]
     public void StraightAttackTriggerMovesItsObjectBySpeedEachStep(string args, float x, float y)
     {
         Edtior_BattleRole role = Rules.Role();
         SkillInstance skill = Rules.Skill(role, Rules.Copy(role, 0, 4));
         GameObject p = new GameObject("p");
+        // p faces left.
+        p.transform.rotation = Quaternion.Euler(0, 180, 0);
         skill.InstanceEffect.Add("p", p);
         StraightAttackTrigger trigger = new StraightAttackTrigger(skill);
         trigger.Init(args, 0f);
@@ -86,8 +104,9 @@ public class RulesTriggers
     [InlineData("Spear", true)]
     public void StraightAttackTriggerEndsOnItsFirstHitOnlyInDestoryMode(string mode, bool goesOn)
     {
-        Edtior_BattleRole role = Rules.Role();
+        Edtior_BattleRole role = Rules.Editor().Edtior_Battle;
         SkillInstance skill = Rules.Skill(role, Rules.Copy(role, 0.5f, 0));
+        skill.hitPrefabs = "hit";
         GameObject p = new GameObject("p");
         skill.InstanceEffect.Add("p", p);
         StraightAttackTrigger trigger = new StraightAttackTrigger(skill);
@@ -95,26 +114,46 @@ public class RulesTriggers
         trigger.Excute(0f);
         Assert.Equal(goesOn, trigger.isExcute);
         Assert.Equal(goesOn, p.activeSelf);
+        Assert.Equal("Top", Assert.Single(Rules.Roots("hit(Clone)")).GetComponent<Renderer>().sortingLayerName);
     }
 
-    [Theory]
-    [InlineData("2", 0.36f)]
-    [InlineData("high", 0.18f)]
-    public void CurveAttackTriggerFliesItsBezierPathToJustShortOfTheEnemy(string height, float y)
+    // A projectile p, there before Init, flies 0.08 s from the origin to an enemy at (4,0,0).
+    private static CurveAttackTrigger Fly(string height, out GameObject p)
     {
         Edtior_BattleRole role = Rules.Role();
         SkillInstance skill = Rules.Skill(role, Rules.Copy(role, 4, 0));
-        CurveAttackTrigger trigger = new CurveAttackTrigger(skill);
-        trigger.Init("p+0.1+" + height + "+Spear*(Run,)*(None,Collider,None)+(1,1,1,1,1,1,1,1)", 0f);
-        GameObject p = new GameObject("p");
+        p = new GameObject("p");
         skill.InstanceEffect.Add("p", p);
+        CurveAttackTrigger trigger = new CurveAttackTrigger(skill);
+        trigger.Init("p+0.08+" + height + "+Spear*(Run,)*(None,Collider,None)+(1,1,1,1,1,1,1,1)", 0f);
         trigger.Excute(0f);
-        for (int i = 0; i < 6; i++)
-        {
-            EngineLoop.Step();
-        }
-        // The point at t = 0.9 of the curve from (0,0,0) by (2,0,0) + (1,height,1) to (4,0,0).
-        Rules.Near(new Vector3(3.78f, y, 0.18f), p.transform.position);
+        EngineLoop.Step();
+        EngineLoop.Step();
+        return trigger;
+    }
+
+    [Theory]
+    [InlineData("2", 80f / 81f)]
+    [InlineData("high", 40f / 81f)]
+    public void CurveAttackTriggerFliesItsBezierPathToTheEnemy(string height, float y)
+    {
+        Fly(height, out GameObject p);
+        // Halfway, between the points at t = 4/9 and 5/9 of the curve from (0,0,0) by (2,height,0)
+        // to (4,0,0).
+        Rules.Near(new Vector3(2, y, 0), p.transform.position);
+        EngineLoop.Step();
+        EngineLoop.Step();
+        Rules.Near(new Vector3(4, 0, 0), p.transform.position);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    [Fact]
+    public void CurveAttackTriggerEndedInFlightStopsThere()
+    {
+        Fly("2", out GameObject p).End();
+        Vector3 at = p.transform.position;
+        EngineLoop.Step();
+        Assert.Equal(at, p.transform.position);
         Assert.Empty(EngineLoop.exceptions);
     }
 
@@ -127,7 +166,9 @@ public class RulesTriggers
         new SummonTrigger(skill).Init("p*(EventOp,Boom)*(All,None,None)+", 0f);
         skill.DispatchEvent("Boom");
         skill.DispatchEvent("Boom");
-        Rules.Near(new Vector3(6, 0.5f, 0), Assert.Single(Rules.Roots("hit(Clone)")).transform.position);
+        GameObject hit = Assert.Single(Rules.Roots("hit(Clone)"));
+        Rules.Near(new Vector3(6, 0.5f, 0), hit.transform.position);
+        Assert.Equal("Top", hit.GetComponent<Renderer>().sortingLayerName);
     }
 
     [Fact]

@@ -5,6 +5,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum Space
+    {
+        World,
+        Self
+    }
+
     public class Object
     {
         private string objectName;
@@ -401,10 +407,10 @@ namespace UnityEngine
             }
         }
 
-        // Moves the transform along its own axes.
-        public void Translate(Vector3 translation)
+        // Moves the transform along its own axes, or along the world's.
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
         {
-            position += rotation * translation;
+            position += relativeTo == Space.World ? translation : rotation * translation;
         }
 
         // Unity swaps a GameObject's Transform for a RectTransform when one is added.
