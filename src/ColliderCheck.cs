@@ -108,8 +108,8 @@ public class ColliderCheck
             }
             //计算当前点
             Vector3 curPos = relativeObj.transform.position;
-            // Offsets are stored as positive magnitudes and the sign is applied per corner, e.g.
-            // centre x 5 with topLeftOffsetX 2 gives a left corner at 3.
+            // Each offset points toward its corner's own side and a negative one crosses over,
+            // e.g. centre x 5 with topLeftOffsetX 2 gives a left corner at 3.
             topLeftPos.x = curPos.x - topLeftOffsetX;
             topLeftPos.y = curPos.y + topLeftOffsetY;
             topRightPos.x = curPos.x + topRightOffsetX;

@@ -209,7 +209,7 @@ public class ColliderEditorUI : MonoBehaviour
             }
             drawListPoint.Clear();
             var tempTransForm = bornObject.transform;
-            // Offsets are stored as positive magnitudes; the sign comes from the corner. Centre
+            // Each offset points toward its corner's own side; a negative one crosses over. Centre
             // (2,1) with x1 = 1.5, y1 = 0.8 puts top-left at (0.5,1.8).
             if (colliderUIData.colliderType == ColliderTypeStr.Rectancle)
             {
@@ -341,20 +341,20 @@ public class ColliderEditorUI : MonoBehaviour
                 Vector3 tempTopRight = topRight.transform.position;
                 Vector3 tempBottomRight = bottomRight.transform.position;
                 Vector3 tempBottomLeft = bottomLeft.transform.position;
-                // Mathf.Abs keeps only distances, so dragging up or left still stores positive
-                // values; ShowData restores each corner's side from its sign rule.
-                currentSellect.x1 = Mathf.Abs(tempPosition.x - tempTopLeft.x);
-                currentSellect.y1 = Mathf.Abs(tempPosition.y - tempTopLeft.y);
+                // Each offset is measured toward its corner's own side, the sign ShowData applies,
+                // so a rectangle dragged up or left, or off the instance, is shown again as drawn.
+                currentSellect.x1 = tempPosition.x - tempTopLeft.x;
+                currentSellect.y1 = tempTopLeft.y - tempPosition.y;
 
-                currentSellect.x2 = Mathf.Abs(tempPosition.x - tempTopRight.x);
-                currentSellect.y2 = Mathf.Abs(tempPosition.y - tempTopRight.y);
+                currentSellect.x2 = tempTopRight.x - tempPosition.x;
+                currentSellect.y2 = tempTopRight.y - tempPosition.y;
 
 
-                currentSellect.x3 = Mathf.Abs(tempPosition.x - tempBottomRight.x);
-                currentSellect.y3 = Mathf.Abs(tempPosition.y - tempBottomRight.y);
+                currentSellect.x3 = tempBottomRight.x - tempPosition.x;
+                currentSellect.y3 = tempPosition.y - tempBottomRight.y;
 
-                currentSellect.x4 = Mathf.Abs(tempPosition.x - tempBottomLeft.x);
-                currentSellect.y4 = Mathf.Abs(tempPosition.y - tempBottomLeft.y);
+                currentSellect.x4 = tempPosition.x - tempBottomLeft.x;
+                currentSellect.y4 = tempPosition.y - tempBottomLeft.y;
             }
             else if (colliderType == ColliderTypeStr.Circle)
             {

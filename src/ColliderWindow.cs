@@ -153,13 +153,13 @@ public class ColliderWindow : BaseWindow
 
     public void ParsePos(string str)
     {
-        // Expects "(tlx,tly,trx,try,brx,bry,blx,bly)" as unsigned distances from the target; signs
-        // are restored per corner here.
+        // Expects "(tlx,tly,trx,try,brx,bry,blx,bly)" as offsets from the target, each toward its
+        // corner's own side; a negative one puts the corner on the other side.
         string strA = str.Replace('(', ' ').Replace(')', ' ').Trim();
         string[] strArray = strA.Split(',');
-        // flowTarget must not be null here, even though SelectTargetFlow is called with null
-        // before opening.
-        Vector3 tarPos = flowTarget.transform.position;
+        // Without a followed effect the area is placed around the character, as BornColliderStr
+        // measures it.
+        Vector3 tarPos = flowTarget != null ? flowTarget.transform.position : skillEditor.Edtior_Battle.gameObject.transform.position;
         Vector3 vector3_TLPos = Vector3.zero;
         Vector3 vector3_TRPos = Vector3.zero;
         Vector3 vector3_BRPos = Vector3.zero;
@@ -336,19 +336,19 @@ public class ColliderWindow : BaseWindow
         Vector3 bottomRPos = bottomRight.transform.position;
         Vector3 bottomLPos = bottomLeft.transform.position;
 
-        // Only absolute distances are kept, so a corner on the wrong side of the center saves like
-        // a mirrored one; ParsePos reapplies fixed signs.
-        float tlFx = Mathf.Abs(centerPos.x - topLPos.x);
-        float tlFy = Mathf.Abs(centerPos.y - topLPos.y);
+        // Each offset is measured toward its corner's own side, the sign ParsePos applies, so a
+        // corner on the other side of the center saves negative and reloads where it was.
+        float tlFx = centerPos.x - topLPos.x;
+        float tlFy = topLPos.y - centerPos.y;
 
-        float trFx = Mathf.Abs(centerPos.x - topRPos.x);
-        float trFy = Mathf.Abs(centerPos.y - topRPos.y);
+        float trFx = topRPos.x - centerPos.x;
+        float trFy = topRPos.y - centerPos.y;
 
-        float brFx = Mathf.Abs(centerPos.x - bottomRPos.x);
-        float brFy = Mathf.Abs(centerPos.y - bottomRPos.y);
+        float brFx = bottomRPos.x - centerPos.x;
+        float brFy = centerPos.y - bottomRPos.y;
 
-        float blFx = Mathf.Abs(centerPos.x - bottomLPos.x);
-        float blFy = Mathf.Abs(centerPos.y - bottomLPos.y);
+        float blFx = centerPos.x - bottomLPos.x;
+        float blFy = centerPos.y - bottomLPos.y;
 
         // Order is top-left, top-right, bottom-right, bottom-left, x before y, matching ParsePos.
         string str = string.Format("({0},{1},{2},{3},{4},{5},{6},{7})", tlFx, tlFy, trFx, trFy, brFx, brFy, blFx, blFy);

@@ -37,20 +37,20 @@ public class RulesColliderEditor
     }
 
     [Fact]
-    public void AddProductStoresTheCornersDistancesFromTheShownInstance()
+    public void AddProductStoresTheCornersOffsetsFromTheShownInstance()
     {
         // The instance stands at (2,1); the rectangle is drawn from (3,0) up and left to (0,3).
         Drag(3, 0, 0, 3);
         host.Run("click addProdcut");
         ColliderUIData bar = Bars()[0];
-        Assert.Equal(new[] { 1f, 1f, 2f, 1f, 2f, 2f, 1f, 2f }, Offsets(bar), new FloatComparer(1e-4f));
+        Assert.Equal(new[] { -1f, -1f, -2f, -1f, -2f, -2f, -1f, -2f }, Offsets(bar), new FloatComparer(1e-4f));
         Assert.Equal(ColliderTypeStr.Rectancle, bar.colliderType);
         Assert.Equal(Color.red, TextColor(bar));
-        // Shown again, each corner takes its own side.
+        // Shown again, the rectangle is where it was drawn.
         host.Run("click preBtn");
         host.Run("click nextBtn");
         LineRenderer line = Assert.Single(Rules.Roots("prefabs(Clone)")).GetComponent<LineRenderer>();
-        Vector3[] corners = { new Vector3(1, 2, 0), new Vector3(4, 2, 0), new Vector3(4, -1, 0), new Vector3(1, -1, 0), new Vector3(1, 2, 0) };
+        Vector3[] corners = { new Vector3(3, 0, 0), new Vector3(0, 0, 0), new Vector3(0, 3, 0), new Vector3(3, 3, 0), new Vector3(3, 0, 0) };
         for (int i = 0; i < corners.Length; i++)
         {
             Rules.Near(corners[i], line.GetPosition(i));

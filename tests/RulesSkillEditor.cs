@@ -117,7 +117,7 @@ public class RulesSkillEditor
     [Theory]
     [InlineData("(1,1,2,1,2,2,1,2)", "(1,1,2,1,2,2,1,2)")]
     [InlineData("(a,1,2,1,2,2,1,2)", "(0,1,2,1,2,2,1,2)")]
-    [InlineData("(1,1,2)", "(2,3,2,3,2,3,2,3)")]
+    [InlineData("(1,1,2)", "(2,-3,-2,-3,-2,3,2,3)")]
     public void ColliderWindowAreaStringRoundTripsAroundTheFollowedEffect(string area, string saved)
     {
         ColliderWindow window = Panel(Rules.Editor(), 2, 3);
@@ -126,18 +126,18 @@ public class RulesSkillEditor
     }
 
     [Fact]
-    public void ColliderWindowAreaIsMeasuredFromTheCharacterWithoutAFollowedEffect()
+    public void ColliderWindowAreaIsPlacedAndMeasuredAroundTheCharacterWithoutAFollowedEffect()
     {
         ColliderWindow window = Panel(Rules.Editor(), 2, 3);
-        window.LoadOperationStr(0f, "(1,1,2,1,2,2,1,2)");
-        Outline(new Vector3(1, 4, 0), new Vector3(4, 4, 0), new Vector3(4, 1, 0), new Vector3(1, 1, 0), new Vector3(1, 4, 0));
         window.flowTarget = null;
+        window.LoadOperationStr(0f, "(1,1,2,1,2,2,1,2)");
         // The character stands at (-2,-1).
-        Assert.Equal("(3,5,6,5,6,2,3,2)", window.BornColliderStr());
+        Outline(new Vector3(-3, 0, 0), new Vector3(0, 0, 0), new Vector3(0, -3, 0), new Vector3(-3, -3, 0), new Vector3(-3, 0, 0));
+        Assert.Equal("(1,1,2,1,2,2,1,2)", window.BornColliderStr());
     }
 
     [Fact]
-    public void ColliderWindowKeepsDistancesOnlySoAnAreaDrawnUpLeftReloadsMirrored()
+    public void ColliderWindowAreaDrawnUpLeftAndOffTheEffectReloadsWhereItWasDrawn()
     {
         SkillEditor editor = Rules.Editor();
         ColliderWindow window = Panel(editor, 0, 0);
@@ -148,9 +148,9 @@ public class RulesSkillEditor
         }
         Outline(new Vector3(1, 1, 0), new Vector3(0, 1, 0), new Vector3(0, 2, 0), new Vector3(1, 2, 0), new Vector3(1, 1, 0));
         string area = window.BornColliderStr();
-        Assert.Equal("(1,1,0,1,0,2,1,2)", area);
+        Assert.Equal("(-1,1,0,1,0,-2,-1,-2)", area);
         window.LoadOperationStr(0f, area);
-        Outline(new Vector3(-1, 1, 0), new Vector3(0, 1, 0), new Vector3(0, -2, 0), new Vector3(-1, -2, 0), new Vector3(-1, 1, 0));
+        Outline(new Vector3(1, 1, 0), new Vector3(0, 1, 0), new Vector3(0, 2, 0), new Vector3(1, 2, 0), new Vector3(1, 1, 0));
     }
 
     private static readonly string[] Triggers =

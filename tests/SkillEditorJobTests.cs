@@ -135,7 +135,7 @@ public class SkillEditorJobTests
         Assert.Equal(new Vector3(-0.556f, 1.019f, 0), line.GetPosition(0), new VectorComparer());
         host.Act("toggle colliderWindow/isAll on\nclick colliderWindow/sureBtn");
         float[] area = Editor.straightWindow.recordData["Collider"].Trim('(', ')').Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-        Assert.Equal(new[] { 1.444f, 2.019f, 5.148f, 1.556f, 5.148f, 0.296f, 2.370f, 0.296f }, area, new FloatComparer());
+        Assert.Equal(new[] { -1.444f, 2.019f, 5.148f, 1.556f, 5.148f, 0.296f, -2.370f, 0.296f }, area, new FloatComparer());
         Assert.True(Editor.straightWindow.colliderDATA.isAll);
         Assert.False(Editor.colliderWindow.gameObject.activeSelf);
         host.Act("click straightWindow/checkBtnCick\ntoggle colliderWindow/isDistance on\nmouse 1000 600\nbutton 0 down\nbutton 0 up\nclick colliderWindow/recClearBtn");
