@@ -94,10 +94,10 @@ public class EffectWindow : BaseWindow
             if (showTemp != null)
             {
                 startTime.text = "开始时间:" + showTemp.time.ToString("f3") + string.Empty;
-                // End time divides by this panel's last speed, not the selected effect's; e.g.
-                // start 1.0, length 2.0, speed 2 gives 2.000.
-                endT = showTemp.time + showTemp.TotleTime / speed;
-                endTime.text = "结束时间:" + (showTemp.time + showTemp.TotleTime / speed).ToString("f3");
+                // End time divides by the selected effect's own speed; e.g. start 1.0, length 2.0,
+                // speed 2 gives 2.000.
+                endT = showTemp.time + showTemp.TotleTime / showTemp.PlaySpeed;
+                endTime.text = "结束时间:" + (showTemp.time + showTemp.TotleTime / showTemp.PlaySpeed).ToString("f3");
             }
         }
     }
@@ -108,8 +108,9 @@ public class EffectWindow : BaseWindow
         {
             int sortInder = 1;
             string sortStr = sorderInder.text;
-            // A failed parse sets the order to 0, not the preset 1.
-            int.TryParse(sortStr, out sortInder);
+            // A failed parse falls back to the preset 1.
+            if (!int.TryParse(sortStr, out sortInder))
+                sortInder = 1;
             showTemp.SortInder = sortInder;
         }
     }
@@ -209,8 +210,8 @@ public class EffectWindow : BaseWindow
                 showTemp.PlaySpeed = speed;
         }
 
-        // Runs even with no effect selected, which throws on the null showTemp.
-        sumTime = showTemp.time + showTemp.TotleTime / speed;
+        if (showTemp != null)
+            sumTime = showTemp.time + showTemp.TotleTime / speed;
     }
 
     public void DeleteBtnClick()
@@ -225,8 +226,8 @@ public class EffectWindow : BaseWindow
             showTemps.Remove(showTemp);
         }
 
-        // Throws when nothing is selected.
-        Destroy(showTemp.gameObject);
+        if (showTemp != null)
+            Destroy(showTemp.gameObject);
     }
 
     public override void Clear()

@@ -92,6 +92,10 @@ public class RulesSkillEditor
         // The fifth part, the scale, is skipped.
         Assert.Equal(new[] { 1f, 30f, 2f }, new[] { placed.ScaleF, placed.RotationZ, placed.PlaySpeed });
         Assert.Equal("EffectTrg+0.3|fire$1+-1+0+0+1+30+2+1", placed.GetOperationStr());
+        // Shown in the panel, its end time is at its own speed, not the panel's last one.
+        editor.effectWindow.gameObject.SetActive(true);
+        EngineLoop.Step();
+        Assert.Equal("结束时间:" + (0.3f + placed.TotleTime / 2).ToString("f3"), editor.effectWindow.endTime.text);
     }
 
     private static ColliderWindow Panel(SkillEditor editor, float x, float y)

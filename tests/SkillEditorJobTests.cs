@@ -114,6 +114,14 @@ public class SkillEditorJobTests
     }
 
     [Fact]
+    public void EffectPanelSpeedAndDeleteWithNoEffectSelectedDoNothing()
+    {
+        Host host = Scene.Start("skill-editor");
+        host.Act("choose characterDrodown role_a\nclick editorBtn\nclick editorWindow/effectBtn\ntype effectWindow/speedInput 2\nclick effectWindow/speedBtn\nclick effectWindow/DeleteBtn");
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    [Fact]
     public void HitEffectIsPickedFromAPlacedEffect()
     {
         Host host = PlaceEffect();
