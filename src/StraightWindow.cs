@@ -99,7 +99,7 @@ public class StraightWindow : BaseWindow
         string isDestoryStr = (isDestory.isOn == true) ? "Destory" : "Spear";
         string isPointEnemyStr = isPointEnemy.isOn == true ? "true" : "false";
         string runetion = typeId + "+" + time + "|" + OperationObj + "+" + speed + "+" + isDestoryStr + "+"  + isPointEnemyStr + "*" + activityString;
-        // With collision on but no Collider record, the area segment is omitted entirely.
+        // With collision on but no Collider record, the area segment is written with an empty area.
         if (colliderDATA.isCollider)
         {
             if (recordData.ContainsKey("Collider"))
@@ -107,6 +107,10 @@ public class StraightWindow : BaseWindow
                 string tem = recordData["Collider"];
                 runetion = runetion + "*" + area + "+" + tem;
                 tip += "|碰撞:";
+            }
+            else
+            {
+                runetion = runetion + "*" + area + "+";
             }
         }
         else
@@ -159,6 +163,8 @@ public class StraightWindow : BaseWindow
             if (tems[0] == "EventOp")
             {
                 colliderDATA.isEvent = true;
+                colliderDATA.isRun = false;
+                colliderDATA.eventStr = tems[1];
             }
 
             if (tems[0] == "Run")
@@ -194,7 +200,7 @@ public class StraightWindow : BaseWindow
 
             if (temStrs[1] == "Collider")
             {
-                colliderDATA.isCollider = false;
+                colliderDATA.isCollider = true;
             }
 
             if (temStrs[2] == "Distance")

@@ -41,6 +41,10 @@ public class SummonWindow : BaseWindow
                 string tem = recordData["Collider"];
                 runetion = runetion + "*" + area + "+" + tem;
             }
+            else
+            {
+                runetion = runetion + "*" + area + "+";
+            }
         }
         else
         {

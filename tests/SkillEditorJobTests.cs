@@ -154,11 +154,17 @@ public class SkillEditorJobTests
     }
 
     [Fact]
-    public void StraightAttackIsRecordedForThePlacedEffect()
+    public void StraightAttackIsRecordedForThePlacedEffectAndLoadsBackAsSaved()
     {
         Host host = PlaceEffect();
         host.Act("click editorWindow/checkBtn\nclick ShowTemp(Clone)\ntype straightWindow/straighSpeed 0.3\ntoggle straightWindow/isDestory on\ntoggle straightWindow/isPointEnemy on\nclick straightWindow/sureClick");
-        Assert.Equal("StraightAttackTrg+0|" + PlacedName + "+0.3+Destory+true*(Run,)\n", Operation("Trigger"));
+        string saved = "StraightAttackTrg+0|" + PlacedName + "+0.3+Destory+true*(Run,)*(None,Collider,None)+";
+        Assert.Equal(saved + "\n", Operation("Trigger"));
+        foreach (string line in new[] { saved, saved.Replace("(Run,)", "(EventOp,Boom)") + "(1,1,1,1,1,1,1,1)" })
+        {
+            Editor.straightWindow.LoadOperationStr(0f, line);
+            Assert.Equal(line, Editor.straightWindow.BornOperationStr());
+        }
     }
 
     [Fact]
