@@ -66,13 +66,15 @@ public class EffectTemp : MonoBehaviour, IPointerUpHandler, IPointerDownHandler
     public void Show()
     {
         this.image.enabled = true;
-        this.armatureComponent.enabled = true;
+        if (this.armatureComponent != null)
+            this.armatureComponent.enabled = true;
     }
 
     public void Hide()
     {
         this.image.enabled = false;
-        this.armatureComponent.enabled = false;
+        if (this.armatureComponent != null)
+            this.armatureComponent.enabled = false;
     }
 
     void Update()

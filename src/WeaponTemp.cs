@@ -44,6 +44,10 @@ public class WeaponTemp : MonoBehaviour, IPointerDownHandler
 
     public void OnPointerDown(PointerEventData eventData)
     {
+        if (armatureComponent == null)
+        {
+            return;
+        }
         // The character's armature is read again on each click, since the editor's battle role may
         // have been replaced.
         characterArmature = skillEditor.Edtior_Battle.armatureComponent;

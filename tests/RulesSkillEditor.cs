@@ -98,6 +98,26 @@ public class RulesSkillEditor
         Assert.Equal("结束时间:" + (0.3f + placed.TotleTime / 2).ToString("f3"), editor.effectWindow.endTime.text);
     }
 
+    [Fact]
+    public void APaletteEntryOfParticlesOnlyIsHiddenAndShown()
+    {
+        EffectTemp entry = Rules.Editor().effectTemps.Find(e => e.prefabs.name == "fire");
+        entry.Hide();
+        Assert.False(entry.image.enabled);
+        entry.Show();
+        Assert.True(entry.image.enabled);
+    }
+
+    [Fact]
+    public void AWeaponWithoutAnArmatureLeavesTheCastersSkin()
+    {
+        SkillEditor editor = Rules.Editor();
+        WeaponTemp weapon = UnityEngine.Object.Instantiate(editor.weaponTempPre, editor.weaponContent);
+        weapon.Init(editor, new GameObject("bare"));
+        weapon.OnPointerDown(null);
+        Assert.Equal(string.Empty, editor.Edtior_Battle.armatureComponent.armature.skin.name);
+    }
+
     private static ColliderWindow Panel(SkillEditor editor, float x, float y)
     {
         ColliderWindow window = editor.colliderWindow;
