@@ -27,10 +27,10 @@ public class AnimationWindow : BaseWindow
 
 
     /// <summary>
-    /// Keyed by start time on the timeline; setting the same time again replaces the animation
-    /// rather than adding a second entry.
+    /// Keyed by start time on the timeline, kept in ascending order; setting the same time again
+    /// replaces the animation rather than adding a second entry.
     /// </summary>
-    Dictionary<float, string> record = new Dictionary<float, string>();
+    SortedDictionary<float, string> record = new SortedDictionary<float, string>();
     private float speed = 1;
     public string Tip = string.Empty;//提示
     string playType;
@@ -76,8 +76,8 @@ public class AnimationWindow : BaseWindow
     {
         string playType = string.Empty;
         float beginTime = 0;
-        // Picks the latest start time not after currentTime, assuming the keys come back in
-        // ascending order; with no such key playType stays empty and nothing is posed.
+        // Picks the latest start time not after currentTime, as the keys come back in ascending
+        // order; with no such key playType stays empty and nothing is posed.
         foreach (float playTime in record.Keys)
         {
             if (currentTime >= playTime)
@@ -167,12 +167,12 @@ public class AnimationWindow : BaseWindow
         {
             string str = this.aniamtionData[i];
             // Keeps only names holding the weapon tag and "attack" or "skill"; a name holding both
-            // words is added twice.
+            // words is added once.
             if (str.Contains(id))
             {
                 if (str.Contains("attack"))
                     aniamtionData.Add(str);
-                if (str.Contains("skill"))
+                else if (str.Contains("skill"))
                 {
                     aniamtionData.Add(str);
                 }

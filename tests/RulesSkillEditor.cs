@@ -44,7 +44,7 @@ public class RulesSkillEditor
     }
 
     [Theory]
-    [InlineData("刀剑", "knife_attack_1,knife_skill_1,knife_attack_skill_2,knife_attack_skill_2,knife_shield_attack_1")]
+    [InlineData("刀剑", "knife_attack_1,knife_skill_1,knife_attack_skill_2,knife_shield_attack_1")]
     [InlineData("盾", "shield_attack_1,knife_shield_attack_1")]
     [InlineData("-", "knife_attack_1,knife_skill_1,knife_attack_skill_2,shield_attack_1,knife_shield_attack_1,knife_idle")]
     public void AnimationSortListsTheWeaponsAttacksAndSkills(string sort, string expected)
@@ -79,6 +79,16 @@ public class RulesSkillEditor
         window.MoveTimeValues(1.1f);
         Assert.Equal("knife_skill_1", animation.lastAnimationState.name);
         Assert.Equal(0.2f, animation.lastAnimationState.currentTime, 3);
+    }
+
+    [Fact]
+    public void MoveTimeValuesPosesTheLatestStartedAnimationWhateverTheOrderTheyWereRecordedIn()
+    {
+        SkillEditor editor = Rules.Editor();
+        editor.animationWindow.AddRecordPlay("knife_skill_1", 1f, 1f);
+        editor.animationWindow.AddRecordPlay("attack_1", 0.2f, 1f);
+        editor.animationWindow.MoveTimeValues(1.1f);
+        Assert.Equal("knife_skill_1", editor.Edtior_Battle.armatureComponent.animation.lastAnimationState.name);
     }
 
     [Fact]
