@@ -19,15 +19,14 @@ public class Test : MonoBehaviour
         armatureComponent = GetComponent<UnityArmatureComponent>();
     }
 
-    public void FixedUpdate()
+    public void Update()
     {
         if (armatureComponent.animation.isPlaying)
         {
             if (animationState != null)
             {
-                // Counts only fixed steps while the animation plays, so the accuracy is one
-                // fixedDeltaTime.
-                time += Time.fixedDeltaTime;
+                // Counts frame time while the animation plays, so the accuracy is one frame.
+                time += Time.deltaTime;
             }
         }
 
