@@ -87,9 +87,8 @@ public class ColliderEditorUI : MonoBehaviour
     }
     void Start()
     {
-        // Integer division before assignment: 10 gives 36, 7 gives 51, and 0 throws
-        // DivideByZeroException.
-        angle = 360 / pointCount;
+        // 10 gives 36 and 7 gives about 51.43, so the points close the circle evenly.
+        angle = 360f / pointCount;
         // topLeft comes from the prefab because it must carry the LineRenderer read below; the
         // other corners are bare markers.
         topLeft = Instantiate(prefabs);
@@ -386,10 +385,11 @@ public class ColliderEditorUI : MonoBehaviour
         string path = Path.Combine(p, DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss") + ".xls");
         tip.text = "生成路径：" + path;
         Debug.Log(path);
-        FileStream fs = new FileStream(path, FileMode.CreateNew, FileAccess.Write);
+        // Both are disposed when the method leaves, also when a line below throws.
+        using FileStream fs = new FileStream(path, FileMode.CreateNew, FileAccess.Write);
         // Encoding.GetEncoding throws if the runtime provides no GB2312 encoding. The file is
         // tab-separated text despite the .xls name.
-        StreamWriter sw = new StreamWriter(fs, System.Text.Encoding.GetEncoding("GB2312"));
+        using StreamWriter sw = new StreamWriter(fs, System.Text.Encoding.GetEncoding("GB2312"));
 
         StringBuilder sb = new StringBuilder();
         for (int i = 0; i < ColumnsStr.Length; i++)

@@ -96,9 +96,8 @@ public class EventWindow : BaseWindow
             str.Append("None");
         }
         str.Append("*");
-        // tip is appended to, not reset, so repeated confirms accumulate text until Clear empties
-        // it.
-        tip += "事件";
+        // tip starts afresh, so each confirm's record describes only its own entries.
+        tip = "事件";
         for (int i = 0; i < editor_EventItems.Count; i++)
         {
             if (i == editor_EventItems.Count - 1)
