@@ -40,7 +40,7 @@ public class CurveAttackTrigger : AbSkillTrigger
     private Vector3 leftPos;
     public CurveAttackTrigger(SkillInstance skillInstance) : base(skillInstance)
     {
-        skillTriggerType = "CurverTrg";
+        skillTriggerType = SkillTriggerType.CurverTrg;
         colliderCheck = new ColliderCheck();
     }
 

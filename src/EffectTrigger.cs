@@ -19,7 +19,7 @@ public class EffectTrigger : AbSkillTrigger
 
     public EffectTrigger(SkillInstance skillInstance) : base(skillInstance)
     {
-        skillTriggerType = "EffectTrg";
+        skillTriggerType = SkillTriggerType.EffectTrg;
     }
 
     public override void End()

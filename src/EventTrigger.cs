@@ -17,7 +17,7 @@ public class EventTrigger : AbSkillTrigger
 
     public EventTrigger(SkillInstance skillInstance) : base(skillInstance)
     {
-        skillTriggerType = "EventTrg";
+        skillTriggerType = SkillTriggerType.EventTrg;
     }
 
     public override void End()

@@ -610,7 +610,7 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             float.TryParse(strs2[1], out splayTime);
             AddRecordItem("Trigger", opera, opera);
             Debug.Log(triggerName);
-            if (triggerName.Contains("EventTrg"))
+            if (triggerName.Contains(SkillTriggerType.EventTrg))
             {
                 eventCountNum++;
             }
@@ -713,19 +713,19 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     {
         switch (triggerName)
         {
-            case "AnimationTrg":
+            case SkillTriggerType.AnimationTrg:
                 animationWindow.LoadOperationStr(playTime, operation);
                 break;
             // These trigger kinds have no editing window to restore; they only appear as records.
-            case "StraightAttackTrg":
+            case SkillTriggerType.StraightAttackTrg:
                 break;
-            case "EffectTrg":
+            case SkillTriggerType.EffectTrg:
                 effectWindow.LoadOperationStr(playTime, operation);
                 break;
 
-            case "CheckColliderTrg":
+            case SkillTriggerType.CheckColliderTrg:
                 break;
-            case "EventTrg":
+            case SkillTriggerType.EventTrg:
                 break;
         }
     }

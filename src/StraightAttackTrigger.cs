@@ -29,7 +29,7 @@ public class StraightAttackTrigger : AbSkillTrigger
 
     public StraightAttackTrigger(SkillInstance skillInstance) : base(skillInstance)
     {
-        skillTriggerType = "StraightAttackTrg";
+        skillTriggerType = SkillTriggerType.StraightAttackTrg;
         colliderCheck = new ColliderCheck();
         colliderCheck.isDraw = true;
     }

@@ -18,7 +18,7 @@ public class SummonTrigger : AbSkillTrigger
     private List<Edtior_BattleRole> record = new List<Edtior_BattleRole>();
     public SummonTrigger(SkillInstance skillInstance) : base(skillInstance)
     {
-        skillTriggerType = "SummoneTrg";
+        skillTriggerType = SkillTriggerType.SummoneTrg;
         colliderCheck = new ColliderCheck();
         colliderCheck.isDraw = true;
 
