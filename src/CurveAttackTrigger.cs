@@ -159,11 +159,9 @@ public class CurveAttackTrigger : AbSkillTrigger
     /// <returns></returns>
     public static Vector3 BezierCurve(Vector3 P0, Vector3 P1, Vector3 P2, float t)
     {
-        Vector3 pos = Vector3.zero;
         // Quadratic Bezier curve: (1-t)²·P0 + 2t(1-t)·P1 + t²·P2. At t = 0 it gives P0 and at t =
         // 1 it gives P2.
-        pos = P0 * (1 - t) * (1 - t) + 2 * t * (1 - t) * P1 + t * t * P2;
-        return pos;
+        return P0 * (1 - t) * (1 - t) + 2 * t * (1 - t) * P1 + t * t * P2;
     }
 
     /// <summary>

@@ -97,7 +97,7 @@ public class EffectWindow : BaseWindow
                 // End time divides by the selected effect's own speed; e.g. start 1.0, length 2.0,
                 // speed 2 gives 2.000.
                 endT = showTemp.time + showTemp.TotleTime / showTemp.PlaySpeed;
-                endTime.text = "结束时间:" + (showTemp.time + showTemp.TotleTime / showTemp.PlaySpeed).ToString("f3");
+                endTime.text = "结束时间:" + endT.ToString("f3");
             }
         }
     }

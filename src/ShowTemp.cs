@@ -254,7 +254,7 @@ public class ShowTemp : MonoBehaviour, IPointerUpHandler, IPointerDownHandler
     {
         if (this.armatureComponent != null)
         {
-            DragonBones.AnimationState animationState = this.armatureComponent.armature.animation.Play(this.animationName, 0);
+            this.armatureComponent.armature.animation.Play(this.animationName, 0);
         }
 
         if (particleSystems != null && particleSystems.Length > 0)

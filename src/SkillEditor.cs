@@ -435,10 +435,9 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
         foreach (List<RecordItem> recordItems in recordDic.Values)
         {
-            List<RecordItem> recordItemList = recordItems;
-            for (int i = 0; i < recordItemList.Count; i++)
+            for (int i = 0; i < recordItems.Count; i++)
             {
-                Destroy(recordItemList[i].gameObject);
+                Destroy(recordItems[i].gameObject);
             }
         }
         effectWindow.Clear();
@@ -706,7 +705,6 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         }
         recordItem.Activity();
         currentSelectRecordItem = recordItem;
-        string recordOpera = recordItem.recordOperation;
     }
 
     public void InitWindow(string triggerName, float playTime, string operation)
@@ -858,8 +856,7 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     public void LoadSkillText(string path)
     {
 
-        string sourcePath = path;
-        string[] files = Directory.GetFiles(sourcePath);
+        string[] files = Directory.GetFiles(path);
 
         for (int i = 0; i < files.Length; i++)
         {

@@ -96,8 +96,7 @@ public class AnimationTrigger : AbSkillTrigger
             animation = animationStr[0];
             if (animationStr.Length > 1)
             {
-                string str = animationStr[1];
-                float.TryParse(str, out timeScale);
+                float.TryParse(animationStr[1], out timeScale);
             }
         }
     }

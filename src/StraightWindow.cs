@@ -132,9 +132,7 @@ public class StraightWindow : BaseWindow
 
         string param = mainSegmentations[1];
         string[] segmentations = mainSegmentations[0].Split('+');
-        string typeid = segmentations[0];
-        string intTimeEnd = segmentations[1];
-        float.TryParse(intTimeEnd, out time);
+        float.TryParse(segmentations[1], out time);
 
         string[] dataSegmentations = param.Split('*');
 
@@ -224,6 +222,5 @@ public class StraightWindow : BaseWindow
     public void LoadStr(string str,float startTime)
     {
         time = startTime;
-        string[] temStr = str.Split('*');
     }
 }
