@@ -73,7 +73,7 @@ public class CloseBattleTrigger : AbSkillTrigger
                 isEvent = true;
                 eventStr = splitStr[1];
                 Debug.Log("添加事件:" + eventStr);
-                if (eventStr != string.Empty && eventStr != string.Empty)
+                if (eventStr != string.Empty)
                 {
                     skillInstance.AddEvent(eventStr, ActivityRun);
                 }

@@ -533,7 +533,6 @@ public class ColliderEditorUI : MonoBehaviour
             Vector3 p = v - new Vector3(cameraSizeRatioX * orthographicSize, cameraSizeRatioY * orthographicSize);
             p.z = bornPoint.position.z;
             bornPoint.transform.position = p;
-            bornPoint.transform.position = p;
             if (bornObject != null)
             {
                 bornObject.transform.position = p;

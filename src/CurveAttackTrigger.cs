@@ -275,7 +275,7 @@ public class CurveAttackTrigger : AbSkillTrigger
                 isEvent = true;
                 eventStr = tempSplit[1];
 
-                if (eventStr != string.Empty && eventStr != string.Empty)
+                if (eventStr != string.Empty)
                 {
                     // The named skill event calls ActivityRun, so hit checks happen when that
                     // event is dispatched.

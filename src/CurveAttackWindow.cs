@@ -44,7 +44,7 @@ public class CurveAttackWindow : BaseWindow
         string destoryStr = isDestory.isOn ? "Destory" : "Spear";
 
         string str =
-            $"CurverTrg+{0}|{flowInput.text}+{speedText.text}+{heightText.text}+{destoryStr}*{triggerStr}";
+            $"CurverTrg+0|{flowInput.text}+{speedText.text}+{heightText.text}+{destoryStr}*{triggerStr}";
         // Area handling matches CloseBattleWindow: no "*flags+area" part when collider is on but
         // nothing is recorded.
         if (colliderDATA.isCollider)

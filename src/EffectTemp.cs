@@ -83,7 +83,7 @@ public class EffectTemp : MonoBehaviour, IPointerUpHandler, IPointerDownHandler
         {
             Vector3 mousePos = Input.mousePosition;
             Vector2 pos;
-            if (RectTransformUtility.ScreenPointToLocalPointInRectangle(this.transform.root.GetComponent<RectTransform>(), mousePos, UnityEngine.Camera.main, out pos))
+            if (RectTransformUtility.ScreenPointToLocalPointInRectangle(this.transform.root.GetComponent<RectTransform>(), mousePos, Camera.main, out pos))
             {
                 this.showTemp.transform.localPosition = pos;
             }

@@ -77,7 +77,7 @@ public class EventWindow : BaseWindow
     public string BornTriggerStr()
     {
         var str = new StringBuilder();
-        str.Append("EventTrg+" + 0 + "|");
+        str.Append("EventTrg+0|");
         if (dragonT.isOn)
         {
             str.Append("DragonEvent");

@@ -649,7 +649,7 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
     public void AddSkillUI(string tipText, string operation)
     {
-        SkillItemUI skillItemUI = Instantiate(skillPrefabs, skillContent.GetComponent<UnityEngine.Transform>());
+        SkillItemUI skillItemUI = Instantiate(skillPrefabs, skillContent);
         skillItemUI.Init(tipText, operation, this);
         skillItemUIs.Add(skillItemUI);
         ExtendSkillContent();
@@ -668,7 +668,7 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     public void AddRecordItem(string sign, string tipText, string operation)
     {
 
-        RecordItem recordItem = Instantiate(recordItemPrefabs, recordContent.GetComponent<UnityEngine.Transform>());
+        RecordItem recordItem = Instantiate(recordItemPrefabs, recordContent);
         recordItem.Init(sign, tipText, operation, this);
         AddRecordData(sign, recordItem);
         ExtentRecordItem();

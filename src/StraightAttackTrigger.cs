@@ -110,7 +110,7 @@ public class StraightAttackTrigger : AbSkillTrigger
                 isEvent = true;
                 eventStr = tempSplit[1];
 
-                if (eventStr != string.Empty && eventStr != string.Empty)
+                if (eventStr != string.Empty)
                 {
                     skillInstance.AddEvent(eventStr, ActivityRun);
                 }

@@ -90,14 +90,14 @@ public class StraightWindow : BaseWindow
         string typeId = "StraightAttackTrg";
         tip += "穿透";
         // An empty speed field is written as "0".
-        string speed = straighSpeed.text == string.Empty ? 0 + string.Empty : straighSpeed.text;
+        string speed = straighSpeed.text == string.Empty ? "0" : straighSpeed.text;
         tip = tip + "|速度:" + speed;
-        string area = string.Format("({0},{1},{2})", colliderDATA.isAll == true ? "All" : "None", colliderDATA.isCollider == true ? "Collider" : "None", colliderDATA.isDistance == true ? "Distance" : "None");
+        string area = string.Format("({0},{1},{2})", colliderDATA.isAll ? "All" : "None", colliderDATA.isCollider ? "Collider" : "None", colliderDATA.isDistance ? "Distance" : "None");
         tip = tip + "|检测:" + area;
-        string activityString = colliderDATA.isRun == true ? "(Run,)" : "(EventOp"+ "," +colliderDATA.eventStr + ")";
+        string activityString = colliderDATA.isRun ? "(Run,)" : "(EventOp," + colliderDATA.eventStr + ")";
         tip = tip + "|激活事件:" + activityString;
-        string isDestoryStr = (isDestory.isOn == true) ? "Destory" : "Spear";
-        string isPointEnemyStr = isPointEnemy.isOn == true ? "true" : "false";
+        string isDestoryStr = isDestory.isOn ? "Destory" : "Spear";
+        string isPointEnemyStr = isPointEnemy.isOn ? "true" : "false";
         string runetion = typeId + "+" + time + "|" + OperationObj + "+" + speed + "+" + isDestoryStr + "+"  + isPointEnemyStr + "*" + activityString;
         // With collision on but no Collider record, the area segment is written with an empty area.
         if (colliderDATA.isCollider)

@@ -95,7 +95,7 @@ public class SummonTrigger : AbSkillTrigger
                 eventStr = tempSplit[1];
 
                 Debug.Log("添加事件:" + eventStr);
-                if (eventStr != string.Empty && eventStr != string.Empty)
+                if (eventStr != string.Empty)
                 {
                     skillInstance.AddEvent(eventStr, ActivityRun);
                 }

@@ -31,9 +31,9 @@ public class SummonWindow : BaseWindow
 
     public override string BornOperationStr()
     {
-        string area = string.Format("({0},{1},{2})", colliderDATA.isAll == true ? "All" : "None", colliderDATA.isCollider == true ? "Collider" : "None", colliderDATA.isDistance == true ? "Distance" : "None");
-        string activityString = colliderDATA.isRun == true ? "(Run,)" : "(EventOp" + "," + colliderDATA.eventStr + ")";
-        string runetion = "SummoneTrg+" + 0 + "|" + flowInput.text + "*" + activityString;
+        string area = string.Format("({0},{1},{2})", colliderDATA.isAll ? "All" : "None", colliderDATA.isCollider ? "Collider" : "None", colliderDATA.isDistance ? "Distance" : "None");
+        string activityString = colliderDATA.isRun ? "(Run,)" : "(EventOp," + colliderDATA.eventStr + ")";
+        string runetion = "SummoneTrg+0|" + flowInput.text + "*" + activityString;
         if (colliderDATA.isCollider)
         {
             if (recordData.ContainsKey("Collider"))
