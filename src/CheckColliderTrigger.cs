@@ -228,8 +228,8 @@ public class CheckColliderTrigger : AbSkillTrigger
     {
         startPoint.y = 0;
         endPoint.y = 0;
-        float x = Vector3.Distance(startPoint, endPoint);
-        if (range >= x)
+        float distance = Vector3.Distance(startPoint, endPoint);
+        if (range >= distance)
         {
             return true;
         }
@@ -349,28 +349,28 @@ public class CheckColliderTrigger : AbSkillTrigger
             }
 
 
-            float leftValueX = TryGetValue(splitStr[3]);
-            float leftValueY = TryGetValue(splitStr[4]);
-            topLeftPos.x = point.x - leftValueX;
-            topLeftPos.y = point.y + leftValueY;
+            float topLeftX = TryGetValue(splitStr[3]);
+            float topLeftY = TryGetValue(splitStr[4]);
+            topLeftPos.x = point.x - topLeftX;
+            topLeftPos.y = point.y + topLeftY;
 
 
-            float rightX = TryGetValue(splitStr[5]);
-            float topY = TryGetValue(splitStr[6]);
-            topRightPos.x = point.x + rightX;
-            topRightPos.y = point.y + topY;
+            float topRightX = TryGetValue(splitStr[5]);
+            float topRightY = TryGetValue(splitStr[6]);
+            topRightPos.x = point.x + topRightX;
+            topRightPos.y = point.y + topRightY;
 
 
-            float rightValueX = TryGetValue(splitStr[7]);
-            float rightValueY = TryGetValue(splitStr[8]);
-            bottomRightPos.x = point.x + rightValueX;
-            bottomRightPos.y = point.y - rightValueY;
+            float bottomRightX = TryGetValue(splitStr[7]);
+            float bottomRightY = TryGetValue(splitStr[8]);
+            bottomRightPos.x = point.x + bottomRightX;
+            bottomRightPos.y = point.y - bottomRightY;
 
 
-            float bootomX = TryGetValue(splitStr[9]);
-            float bootomY = TryGetValue(splitStr[10]);
-            bottomLeftPos.x = point.x - bootomX;
-            bottomLeftPos.y = point.y - bootomY;
+            float bottomLeftX = TryGetValue(splitStr[9]);
+            float bottomLeftY = TryGetValue(splitStr[10]);
+            bottomLeftPos.x = point.x - bottomLeftX;
+            bottomLeftPos.y = point.y - bottomLeftY;
         }
 
         GameObject temp = SkillEditor.effectPrefabs[ColliderTemp];

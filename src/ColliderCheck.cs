@@ -19,10 +19,10 @@ public class ColliderCheck
     private float topLeftOffsetY;
     private float topRightOffsetX;
     private float topRightOffsetY;
-    private float bottomRightPosX;
-    private float bottomRightPosY;
-    private float bottomLeftPosX;
-    private float bottomLeftPosY;
+    private float bottomRightOffsetX;
+    private float bottomRightOffsetY;
+    private float bottomLeftOffsetX;
+    private float bottomLeftOffsetY;
     public DrawLine drawObj;
 
     public bool isDraw = true;
@@ -63,10 +63,10 @@ public class ColliderCheck
         topLeftOffsetY = 0;
         topRightOffsetX = 0;
         topRightOffsetY = 0;
-        bottomRightPosX = 0;
-        bottomRightPosY = 0;
-        bottomLeftPosX = 0;
-        bottomLeftPosY = 0;
+        bottomRightOffsetX = 0;
+        bottomRightOffsetY = 0;
+        bottomLeftOffsetX = 0;
+        bottomLeftOffsetY = 0;
         colliderPosList.Clear();
 
         if (drawObj != null)
@@ -114,10 +114,10 @@ public class ColliderCheck
             topLeftPos.y = curPos.y + topLeftOffsetY;
             topRightPos.x = curPos.x + topRightOffsetX;
             topRightPos.y = curPos.y + topRightOffsetY;
-            bottomRightPos.x = curPos.x + bottomRightPosX;
-            bottomRightPos.y = curPos.y - bottomRightPosY;
-            bottomLeftPos.x = curPos.x - bottomLeftPosX;
-            bottomLeftPos.y = curPos.y - bottomLeftPosY;
+            bottomRightPos.x = curPos.x + bottomRightOffsetX;
+            bottomRightPos.y = curPos.y - bottomRightOffsetY;
+            bottomLeftPos.x = curPos.x - bottomLeftOffsetX;
+            bottomLeftPos.y = curPos.y - bottomLeftOffsetY;
 
             if (isDraw)
             {
@@ -227,10 +227,10 @@ public class ColliderCheck
             this.topLeftOffsetY = TryGetValue(strs[1]);
             this.topRightOffsetX = TryGetValue(strs[2]);
             this.topRightOffsetY = TryGetValue(strs[3]);
-            this.bottomRightPosX = TryGetValue(strs[4]);
-            this.bottomRightPosY = TryGetValue(strs[5]);
-            this.bottomLeftPosX = TryGetValue(strs[6]);
-            this.bottomLeftPosY = TryGetValue(strs[7]);
+            this.bottomRightOffsetX = TryGetValue(strs[4]);
+            this.bottomRightOffsetY = TryGetValue(strs[5]);
+            this.bottomLeftOffsetX = TryGetValue(strs[6]);
+            this.bottomLeftOffsetY = TryGetValue(strs[7]);
         }
     }
 
@@ -240,8 +240,8 @@ public class ColliderCheck
     /// </summary>
     public float TryGetValue(string values)
     {
-        float posX = 0;
-        float.TryParse(values, out posX);
-        return posX;
+        float value = 0;
+        float.TryParse(values, out value);
+        return value;
     }
 }

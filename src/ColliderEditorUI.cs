@@ -101,12 +101,12 @@ public class ColliderEditorUI : MonoBehaviour
         LoadObject();
         for (int i = 0; i < effectObjects.Count; i++)
         {
-            var obj = effectObjects[i].name;
+            var objName = effectObjects[i].name;
             var temp = Instantiate(listBar, content);
             var tempData = temp.GetComponent<ColliderUIData>();
             // index matches the position in colliderList, which NextClick and PreClick rely on.
             tempData.index = i;
-            tempData.SetText(obj);
+            tempData.SetText(objName);
             // tempData is declared inside the loop, so each bar's callback opens its own entry.
             tempData.SetAction(() =>
             {
@@ -162,9 +162,9 @@ public class ColliderEditorUI : MonoBehaviour
             {
                 fitHeight += listSizeDelta.y;
             }
-            var add = content.GetComponent<RectTransform>().sizeDelta;
-            add.y = fitHeight + listSizeDelta.y * 4;
-            content.GetComponent<RectTransform>().sizeDelta = add;
+            var contentSize = content.GetComponent<RectTransform>().sizeDelta;
+            contentSize.y = fitHeight + listSizeDelta.y * 4;
+            content.GetComponent<RectTransform>().sizeDelta = contentSize;
         }
     }
     public void ScrollToPos(ColliderUIData colliderUIData)
@@ -173,10 +173,10 @@ public class ColliderEditorUI : MonoBehaviour
 
         if (colliderUIData != null)
         {
-            var listSizeDelta = colliderUIData.GetComponent<RectTransform>().anchoredPosition;
+            var anchoredPosition = colliderUIData.GetComponent<RectTransform>().anchoredPosition;
             // 1 is the top of the scroll range. A bar at y = -240 in content 960 tall gives 1 -
             // 0.25 = 0.75.
-            float exValue = (1 - (Mathf.Abs(listSizeDelta.y)) / (contentSize.y));
+            float exValue = (1 - (Mathf.Abs(anchoredPosition.y)) / (contentSize.y));
             scrollRect.verticalNormalizedPosition = exValue;
         }
     }

@@ -185,12 +185,12 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             Edtior_Battle = null;
             GameObject prefabs = characterDic[str];
             RectTransform rectTransform = GetComponent<RectTransform>();
-            GameObject obj = GameObject.Instantiate(prefabs, rectTransform);
-            obj.transform.position = enemyPos.transform.position;
-            GameObject obj2 = GameObject.Instantiate(prefabs, rectTransform);
-            obj2.transform.position = selfPos.transform.position;
-            Edtior_BattleRole battleRole1 = obj.GetComponent<Edtior_BattleRole>();
-            Edtior_Battle = obj2.GetComponent<Edtior_BattleRole>();
+            GameObject enemyObj = GameObject.Instantiate(prefabs, rectTransform);
+            enemyObj.transform.position = enemyPos.transform.position;
+            GameObject selfObj = GameObject.Instantiate(prefabs, rectTransform);
+            selfObj.transform.position = selfPos.transform.position;
+            Edtior_BattleRole enemyRole = enemyObj.GetComponent<Edtior_BattleRole>();
+            Edtior_Battle = selfObj.GetComponent<Edtior_BattleRole>();
             // The skill instance holds the caster by reference, so it must be re-pointed or it
             // would keep driving the destroyed role.
             if (skillInstance != null)
@@ -198,7 +198,7 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                 skillInstance.excuteBattle = Edtior_Battle;
             }
             seflList.Add(Edtior_Battle);
-            EnemyList.Add(battleRole1);
+            EnemyList.Add(enemyRole);
             skillNameInput.text = "skill_" + str;
         }
     }
@@ -222,18 +222,18 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             skillItemUIs.Clear();
             string path = skillDataDic[str];
             string text = File.ReadAllText(path);
-            string[] ss = text.Split('&');
-            for (int i = 0; i < ss.Length; i++)
+            string[] skills = text.Split('&');
+            for (int i = 0; i < skills.Length; i++)
             {
-                Debug.Log(ss[i]);
+                Debug.Log(skills[i]);
                 // Text before the first '&' or between two adjacent ones is empty and yields no
                 // entry; whitespace-only pieces still pass.
-                if (ss[i] == string.Empty) continue;
-                string[] strs = ss[i].Trim().Split('\n');
+                if (skills[i] == string.Empty) continue;
+                string[] strs = skills[i].Trim().Split('\n');
                 // The list label is whatever precedes the first ':' on the first line, e.g.
                 // "skill_a:{" gives "skill_a".
                 string tipText = strs[0].Split(':')[0];
-                AddSkillUI(tipText, ss[i]);
+                AddSkillUI(tipText, skills[i]);
             }
         }
     }
@@ -360,12 +360,12 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         // timeScale = 0.8 / 0.5 = 1.6.
         testTime = 0;
         var data = Edtior_Battle.armatureComponent.animation.animations[animation];
-        float t1 = data.duration;
-        float t2 = 1f / count;
-        float t3 = t1 / t2;
+        float duration = data.duration;
+        float playTime = 1f / count;
+        float timeScale = duration / playTime;
         // Play count -1 uses the clip's own configured play times.
         testAnimation = Edtior_Battle.armatureComponent.animation.Play(animation, -1);
-        testAnimation.timeScale = t3;
+        testAnimation.timeScale = timeScale;
 
     }
 
@@ -511,18 +511,18 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         string effect = string.Empty;
         for (int i = 0; i < strs.Length; i++)
         {
-            string str2 = strs[i];
-            if (str2 != string.Empty && str2.Contains("|"))
+            string line = strs[i];
+            if (line != string.Empty && line.Contains("|"))
             {
-                skillOpera.Add(str2.Trim());
+                skillOpera.Add(line.Trim());
             }
-            if (str2 != string.Empty && str2.Contains("TotleTime"))
+            if (line != string.Empty && line.Contains("TotleTime"))
             {
-                totleTime = str2;
+                totleTime = line;
             }
-            if (str2 != string.Empty && str2.Contains("HitEffect"))
+            if (line != string.Empty && line.Contains("HitEffect"))
             {
-                effect = str2;
+                effect = line;
             }
         }
         if (totleTime != string.Empty)
@@ -764,14 +764,14 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         if (effectTemps.Count > 0)
         {
             float x = 0;
-            Vector2 v2 = effectTemps[0].GetComponent<RectTransform>().sizeDelta;
+            Vector2 itemSize = effectTemps[0].GetComponent<RectTransform>().sizeDelta;
             for (int i = 0; i < effectTemps.Count; i++)
             {
-                x += v2.x;
+                x += itemSize.x;
             }
-            Vector2 v1 = content.GetComponent<RectTransform>().sizeDelta;
-            v1.x = x + content.GetComponent<HorizontalLayoutGroup>().spacing * effectTemps.Count;
-            content.GetComponent<RectTransform>().sizeDelta = v1;
+            Vector2 contentSize = content.GetComponent<RectTransform>().sizeDelta;
+            contentSize.x = x + content.GetComponent<HorizontalLayoutGroup>().spacing * effectTemps.Count;
+            content.GetComponent<RectTransform>().sizeDelta = contentSize;
         }
     }
 
@@ -780,14 +780,14 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         if (weaponTemps.Count > 0)
         {
             float x = 0;
-            Vector2 v2 = weaponTemps[0].GetComponent<RectTransform>().sizeDelta;
+            Vector2 itemSize = weaponTemps[0].GetComponent<RectTransform>().sizeDelta;
             for (int i = 0; i < weaponTemps.Count; i++)
             {
-                x += v2.x;
+                x += itemSize.x;
             }
-            Vector2 v1 = weaponContent.GetComponent<RectTransform>().sizeDelta;
-            v1.x = x + weaponContent.GetComponent<HorizontalLayoutGroup>().spacing * weaponTemps.Count;
-            weaponContent.GetComponent<RectTransform>().sizeDelta = v1;
+            Vector2 contentSize = weaponContent.GetComponent<RectTransform>().sizeDelta;
+            contentSize.x = x + weaponContent.GetComponent<HorizontalLayoutGroup>().spacing * weaponTemps.Count;
+            weaponContent.GetComponent<RectTransform>().sizeDelta = contentSize;
         }
     }
 
@@ -796,14 +796,14 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         if (skillItemUIs.Count > 0)
         {
             float y = 0;
-            Vector2 v2 = skillItemUIs[0].GetComponent<RectTransform>().sizeDelta;
+            Vector2 itemSize = skillItemUIs[0].GetComponent<RectTransform>().sizeDelta;
             for (int i = 0; i < skillItemUIs.Count; i++)
             {
-                y += v2.y;
+                y += itemSize.y;
             }
-            Vector2 v1 = skillContent.GetComponent<RectTransform>().sizeDelta;
-            v1.y = y;
-            skillContent.GetComponent<RectTransform>().sizeDelta = v1;
+            Vector2 contentSize = skillContent.GetComponent<RectTransform>().sizeDelta;
+            contentSize.y = y;
+            skillContent.GetComponent<RectTransform>().sizeDelta = contentSize;
         }
     }
     public void ExtentRecordItem()
@@ -813,7 +813,7 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         if (recordDic.Count > 0)
         {
             float y = 0;
-            Vector2 v2 = recordItemPrefabs.GetComponent<RectTransform>().sizeDelta;
+            Vector2 itemSize = recordItemPrefabs.GetComponent<RectTransform>().sizeDelta;
             int i = 1;
             foreach (List<RecordItem> recordList in recordDic.Values)
             {
@@ -821,11 +821,11 @@ public class SkillEditor : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             }
             for (int j = 0; j < i; j++)
             {
-                y += v2.y;
+                y += itemSize.y;
             }
-            Vector2 v1 = recordContent.GetComponent<RectTransform>().sizeDelta;
-            v1.y = y;
-            recordContent.GetComponent<RectTransform>().sizeDelta = v1;
+            Vector2 contentSize = recordContent.GetComponent<RectTransform>().sizeDelta;
+            contentSize.y = y;
+            recordContent.GetComponent<RectTransform>().sizeDelta = contentSize;
         }
     }
 

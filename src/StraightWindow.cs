@@ -98,27 +98,27 @@ public class StraightWindow : BaseWindow
         tip = tip + "|激活事件:" + activityString;
         string isDestoryStr = isDestory.isOn ? "Destory" : "Spear";
         string isPointEnemyStr = isPointEnemy.isOn ? "true" : "false";
-        string runetion = typeId + "+" + time + "|" + OperationObj + "+" + speed + "+" + isDestoryStr + "+"  + isPointEnemyStr + "*" + activityString;
+        string operation = typeId + "+" + time + "|" + OperationObj + "+" + speed + "+" + isDestoryStr + "+"  + isPointEnemyStr + "*" + activityString;
         // With collision on but no Collider record, the area segment is written with an empty area.
         if (colliderDATA.isCollider)
         {
             if (recordData.ContainsKey("Collider"))
             {
-                string tem = recordData["Collider"];
-                runetion = runetion + "*" + area + "+" + tem;
+                string data = recordData["Collider"];
+                operation = operation + "*" + area + "+" + data;
                 tip += "|碰撞:";
             }
             else
             {
-                runetion = runetion + "*" + area + "+";
+                operation = operation + "*" + area + "+";
             }
         }
         else
         {
-            runetion = runetion + "*" + area + "+";
+            operation = operation + "*" + area + "+";
         }
 
-        return runetion;
+        return operation;
     }
 
     /// <summary>

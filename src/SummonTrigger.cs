@@ -136,12 +136,12 @@ public class SummonTrigger : AbSkillTrigger
                             {
                                 GameObject effectPrefab = SkillEditor.effectPrefabs[hitPerfabs.Trim()];
                                 GameObject effectObj = GameObject.Instantiate(effectPrefab, hitPos + Vector3.up * 0.5f, effectPrefab.transform.rotation);
-                                ParticleSystem[] renders = effectObj.GetComponentsInChildren<ParticleSystem>();
-                                for (int j = 0; j < renders.Length; j++)
+                                ParticleSystem[] systems = effectObj.GetComponentsInChildren<ParticleSystem>();
+                                for (int j = 0; j < systems.Length; j++)
                                 {
-                                    var temp = renders[j].GetComponent<Renderer>();
-                                    temp.sortingLayerName = "Top";
-                                    temp.sortingOrder = 0;
+                                    Renderer renderer = systems[j].GetComponent<Renderer>();
+                                    renderer.sortingLayerName = "Top";
+                                    renderer.sortingOrder = 0;
 
                                 }
                             }

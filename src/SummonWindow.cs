@@ -33,24 +33,24 @@ public class SummonWindow : BaseWindow
     {
         string area = string.Format("({0},{1},{2})", colliderDATA.isAll ? "All" : "None", colliderDATA.isCollider ? "Collider" : "None", colliderDATA.isDistance ? "Distance" : "None");
         string activityString = colliderDATA.isRun ? "(Run,)" : "(EventOp," + colliderDATA.eventStr + ")";
-        string runetion = "SummoneTrg+0|" + flowInput.text + "*" + activityString;
+        string operation = "SummoneTrg+0|" + flowInput.text + "*" + activityString;
         if (colliderDATA.isCollider)
         {
             if (recordData.ContainsKey("Collider"))
             {
-                string tem = recordData["Collider"];
-                runetion = runetion + "*" + area + "+" + tem;
+                string data = recordData["Collider"];
+                operation = operation + "*" + area + "+" + data;
             }
             else
             {
-                runetion = runetion + "*" + area + "+";
+                operation = operation + "*" + area + "+";
             }
         }
         else
         {
-            runetion = runetion + "*" + area + "+";
+            operation = operation + "*" + area + "+";
         }
-        return runetion;
+        return operation;
     }
 
     public void OnSureClick()
