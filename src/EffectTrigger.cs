@@ -45,8 +45,8 @@ public class EffectTrigger : AbSkillTrigger
                 var instanceName = tempStrArray[0];
                 if (SkillEditor.effectPrefabs.ContainsKey(instanceName))
                 {
-                    var prebab = SkillEditor.effectPrefabs[instanceName];
-                    GameObject instanceObj = GameObject.Instantiate(prebab, bornPos, prebab.transform.rotation);
+                    var prefab = SkillEditor.effectPrefabs[instanceName];
+                    GameObject instanceObj = GameObject.Instantiate(prefab, bornPos, prefab.transform.rotation);
 
                     instanceObj.transform.localScale *= scaleF;
 
@@ -60,20 +60,20 @@ public class EffectTrigger : AbSkillTrigger
                     Debug.Log("生成特效:" + instanceName + "  " + instanceObj.gameObject.activeInHierarchy);
 
 
-                    var temp = instanceObj.GetComponentsInChildren<ParticleSystem>();
+                    var particles = instanceObj.GetComponentsInChildren<ParticleSystem>();
                     UnityArmatureComponent uiAnimation = instanceObj.GetComponentInChildren<UnityArmatureComponent>();
-                    if (temp.Length > 0)
+                    if (particles.Length > 0)
                     {
-                        for (int i = 0; i < temp.Length; i++)
+                        for (int i = 0; i < particles.Length; i++)
                         {
-                            var render = temp[i].GetComponent<Renderer>();
+                            var render = particles[i].GetComponent<Renderer>();
                             render.sortingLayerName = "Top";
                             render.sortingOrder = sortIndex;
                         }
 
-                        for (int i = 0; i < temp.Length; i++)
+                        for (int i = 0; i < particles.Length; i++)
                         {
-                            var itemParticle = temp[i];
+                            var itemParticle = particles[i];
                             var main = itemParticle.main;
                             // The prefab's own start size is scaled by scaleF, as the transform
                             // is.
